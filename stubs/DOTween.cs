@@ -186,6 +186,7 @@ namespace DG.Tweening
             F(tr, () => tr.localPosition.x, v => tr.localPosition = new Vector3(v, tr.localPosition.y, tr.localPosition.z), end, d);
         public static Tweener DOLocalMoveY(this Transform tr, float end, float d) =>
             F(tr, () => tr.localPosition.y, v => tr.localPosition = new Vector3(tr.localPosition.x, v, tr.localPosition.z), end, d);
+        public static Tweener DOMove(this Transform tr, Vector3 end, float d) => V3(tr, () => tr.position, v => tr.position = v, end, d);
         public static Tweener DOMoveY(this Transform tr, float end, float d) =>
             F(tr, () => tr.position.y, v => tr.position = new Vector3(tr.position.x, v, tr.position.z), end, d);
         public static Tweener DOScale(this Transform tr, Vector3 end, float d) => V3(tr, () => tr.localScale, v => tr.localScale = v, end, d);

@@ -13,18 +13,18 @@ namespace BelmeRix
         private void Start()
         {
             OnMapSkinChange();
-            NotificationCenter.DefaultCenter.AddObserver(this, BelmeRixNotificationConst.OnMapSkinChange);
+            NotificationCenter.DefaultCenter.AddObserver(this, CNBGameNotificationConst.OnMapSkinChange);
         }
 
         private void OnDestroy()
         {
-            NotificationCenter.DefaultCenter.RemoveObserver(this,BelmeRixNotificationConst.OnMapSkinChange);
+            NotificationCenter.DefaultCenter.RemoveObserver(this,CNBGameNotificationConst.OnMapSkinChange);
         }
 
         public void OnMapSkinChange()
         {
             var image=GetComponent<UnityEngine.UI.Image>();
-            var mapKey = Singleton<DALTALINView.DALTALINSkinManager>.Instance.MapConditionDic[Singleton<DALTALINData.DALTALINDataMananger>.Instance.CurrentMapSkinID].Name;
+            var mapKey = Singleton<CNBView.CNBSkinManager>.Instance.MapConditionDic[Singleton<CNBData.CNBDataMananger>.Instance.CurrentMapSkinID].Name;
          var sprite= AssetUtils.GetSprite("GameBG/" + mapKey + "_bgContent");
          // A Unity object tests false when it is null, so a missing sprite hides the image.
          if (sprite)

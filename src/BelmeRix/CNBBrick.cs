@@ -19,7 +19,6 @@ using CNBData;
 using CNBView;
 using CNBUtil;
 using DG;
-using CNBView.NewFlyScene;
 
 namespace BelmeRix
 {
@@ -384,8 +383,8 @@ namespace BelmeRix
                 // per-size bounce times the square root of the gravity scale, which keeps the
                 // bounce height the same for any scale: a bounce y of 10 with gravity scale 4
                 // gives 20.
-                if (cnbGameBaseObject is CNBBorder 
-                    && ((CNBBorder)cnbGameBaseObject).BorderType == CNBBorderType.Bottom)
+                if (cnbGameBaseObject is DALTALINBorder 
+                    && ((DALTALINBorder)cnbGameBaseObject).BorderType == DALTALINBorderType.Bottom)
                 {
                     _rb.velocity = new Vector2(_rb.velocity.x > 0 ? CNBGameDataSetting.BrickBouncingSpeed[LeftSplitCount].x : -CNBGameDataSetting.BrickBouncingSpeed[LeftSplitCount].x, CNBGameDataSetting.BrickBouncingSpeed[LeftSplitCount].y * Mathf.Pow(CNBGameDataSetting.BrickFallDownGravityScale[LeftSplitCount], 0.5f));
                     // Half a diameter below the centre puts the landing effect at the ball's

@@ -20,7 +20,7 @@ namespace BelmeRix
 				case "watercolor":
 					var watercolor = TrashMan.spawn(CNBGameViewConst.WaterColor, position, default(Quaternion));
 					watercolor.transform.SetParent(this.transform, false);
-					watercolor.GetComponent<CNBWaterColor>().Launch(size);
+					watercolor.GetComponent<DALTALINWaterColor>().Launch(size);
 
 					break;
 				}

@@ -319,7 +319,7 @@ namespace BelmeRix
         /// 1. If no limit is above the number, the image is left unchanged and only the first
         /// colour is returned.
         /// </summary>
-        protected Color RefreshBrickColor(bool needChangeGradually)
+        protected Color RefreshBrickColor(bool needChangeGradually = false)
         {
             for (int i = 0;
                 i < MonoSingleton<CNBBrickLauncher>.Instance.BricksColorChangeLimit.Length;
@@ -382,10 +382,10 @@ namespace BelmeRix
                     CheckSplit();
                 }
 
-                var border = gameObject as CNBBorder;
+                var border = gameObject as DALTALINBorder;
                 // Any other object or border side falls through; only the bottom border returns
                 // the brick to the pool as outside.
-                if (border && border.BorderType == CNBBorderType.Bottom)
+                if (border && border.BorderType == DALTALINBorderType.Bottom)
                 {
                     destroyType = CNBRoot.CNBBrickBase.CNBBrickDestroyType.Outside;
                     TrashMan.despawn(base.gameObject);

@@ -12,12 +12,12 @@ namespace BelmeRix
         private void Start()
         {
             OnMapSkinChange();
-            NotificationCenter.DefaultCenter.AddObserver(this, BelmeRixNotificationConst.OnMapSkinChange);
+            NotificationCenter.DefaultCenter.AddObserver(this, CNBGameNotificationConst.OnMapSkinChange);
         }
 
         private void OnDestroy()
         {
-            NotificationCenter.DefaultCenter.RemoveObserver(this,BelmeRixNotificationConst.OnMapSkinChange);
+            NotificationCenter.DefaultCenter.RemoveObserver(this,CNBGameNotificationConst.OnMapSkinChange);
         }
 
         public void OnMapSkinChange()
@@ -28,7 +28,7 @@ namespace BelmeRix
             {
                 Destroy(transform.GetChild(i).gameObject);
             }
-            var asset=AssetUtils.GetGame("GameBgUp/MapUpBg"+Singleton<DALTALINData.DALTALINDataMananger>.Instance.CurrentMapSkinID);
+            var asset=AssetUtils.GetGame("GameBgUp/MapUpBg"+Singleton<CNBData.CNBDataMananger>.Instance.CurrentMapSkinID);
             if (asset)
             {
                Instantiate(asset,transform);

@@ -5,12 +5,12 @@ using UnityEngine;
 
 namespace BelmeRix
 {
-    public class DALTALINBorder:BelmeRixBaseObject
+    public class DALTALINBorder:CNBGameBaseObject
     {
         public DALTALINBorderType BorderType;
         void Awake()
         {
-            gameObject.layer = BelmeRixController.DALTALINBorderLayer;
+            gameObject.layer = CNBGameController.DALTALINBorderLayer;
         }
     }
 }

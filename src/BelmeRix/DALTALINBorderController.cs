@@ -25,19 +25,19 @@ namespace BelmeRix
             // On an active object, AddComponent runs the new border's Awake at once, so its layer
             // is set before its fields.
             Left = _allObjects["Left"].AddComponent<DALTALINBorder>();
-            Left.GameObjectType = BelmeRixObjectType.Border;
+            Left.GameObjectType = CNBGameObjectType.Border;
             Left.BorderType = DALTALINBorderType.Left;
             
             Top = _allObjects["Top"].AddComponent<DALTALINBorder>();
-            Top.GameObjectType = BelmeRixObjectType.Border;
+            Top.GameObjectType = CNBGameObjectType.Border;
             Top.BorderType = DALTALINBorderType.Top;
             
             Right = _allObjects["Right"].AddComponent<DALTALINBorder>();
-            Right.GameObjectType = BelmeRixObjectType.Border;
+            Right.GameObjectType = CNBGameObjectType.Border;
             Right.BorderType = DALTALINBorderType.Right;
             
             Bottom = _allObjects["Bottom"].AddComponent<DALTALINBorder>();
-            Bottom.GameObjectType = BelmeRixObjectType.Border;
+            Bottom.GameObjectType = CNBGameObjectType.Border;
             Bottom.BorderType = DALTALINBorderType.Bottom;
         }
 

@@ -30,7 +30,7 @@ namespace BelmeRix
         public override void Launch()
         {
             _time = 1f;
-            screenSize = BelmeRixDataSetting.ScreenBorderSize;
+            screenSize = CNBGameDataSetting.ScreenBorderSize;
             
             // Stopping the old coroutine first keeps one spawner running even if Launch is called
             // again.
@@ -50,7 +50,7 @@ namespace BelmeRix
                 yield return new UnityEngine.WaitForSeconds(Random.Range(_time * 2 / 3, _time));
                 // x is anywhere across the screen width, and y is 200 units above the top edge, so
                 // the cloud enters from off-screen.
-                var star = TrashMan.spawn(BelmeRixViewConst.PlaneStar, new Vector2(Random.Range(-screenSize.x/2,screenSize.x/2),screenSize.y/2+200f));
+                var star = TrashMan.spawn(CNBGameViewConst.PlaneStar, new Vector2(Random.Range(-screenSize.x/2,screenSize.x/2),screenSize.y/2+200f));
                 star.transform.SetParent(transform,false);
                 var image=star.GetComponent<Image>();
                 // The integer Random.Range excludes its upper bound, so only indices 0 to 2 are

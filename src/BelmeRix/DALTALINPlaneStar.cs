@@ -33,7 +33,7 @@ namespace BelmeRix
         public override void Launch()
         {
             _time = 2f;
-            screenSize = BelmeRixDataSetting.ScreenBorderSize;
+            screenSize = CNBGameDataSetting.ScreenBorderSize;
             
             if (coroutine != null)
             {
@@ -55,7 +55,7 @@ namespace BelmeRix
                 {
                     // The integer range puts each star between 150 units left and 149 units right
                     // of the burst column, 10 units above the top edge.
-                    var star = TrashMan.spawn(BelmeRixViewConst.PlaneStar, new Vector2(x+Random.Range(-150,150),screenSize.y / 2 + 10f));
+                    var star = TrashMan.spawn(CNBGameViewConst.PlaneStar, new Vector2(x+Random.Range(-150,150),screenSize.y / 2 + 10f));
                     star.transform.SetParent(transform,false);
                     var image=star.GetComponent<Image>();
                     image.sprite = starImgs[Random.Range(0, 3)];

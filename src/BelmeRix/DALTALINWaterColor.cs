@@ -28,13 +28,13 @@ namespace BelmeRix
             _allobjects = GameUIUtils.CollectAllGameObjects(gameObject);
             
         }
-      public void Launch(DALTALINRoot.DALTALINBrickBase.DALTALINBrickSize size)
+      public void Launch(CNBRoot.CNBBrickBase.CNBBrickSize size)
         {
             // The integer range gives 1 to 3. The value becomes the sprite suffix, for example
             // "<map name>_2".
             var idx=UnityEngine.Random.Range(1,4);
        
-            _allobjects["BG"].GetComponent<Image>().sprite = AssetUtils.GetSprite("GameBG/Level17Sprites/" + Singleton<DALTALINView.DALTALINSkinManager>.Instance.MapConditionDic[Singleton<DALTALINData.DALTALINDataMananger>.Instance.CurrentMapSkinID].Name + "_" + idx);
+            _allobjects["BG"].GetComponent<Image>().sprite = AssetUtils.GetSprite("GameBG/Level17Sprites/" + Singleton<CNBView.CNBSkinManager>.Instance.MapConditionDic[Singleton<CNBData.CNBDataMananger>.Instance.CurrentMapSkinID].Name + "_" + idx);
             // Rotate adds to the current rotation, so a pooled instance turns on from wherever its
             // last launch left it.
             _allobjects["BG"].transform.Rotate(baseDirection*UnityEngine.Random.RandomRange(0,360));
@@ -48,18 +48,18 @@ namespace BelmeRix
           // 0.5 to whatever scale the object already has.
           switch (size)
           {
-              case DALTALINRoot.DALTALINBrickBase.DALTALINBrickSize.S:
+              case CNBRoot.CNBBrickBase.CNBBrickSize.S:
                   transform.localScale = new Vector3(0.5f, 0.5f, 0.5f);
                   sequence.Append(transform.DOScale(0.25f, 0.5f ).From().SetEase(Ease.OutCirc));
                   break;
-              case DALTALINRoot.DALTALINBrickBase.DALTALINBrickSize.M:
+              case CNBRoot.CNBBrickBase.CNBBrickSize.M:
                   transform.localScale = new Vector3(0.75f, 0.75f, 0.75f);
                   sequence.Append(transform.DOScale(0.4f, 0.5f).From().SetEase(Ease.OutCirc));
                   break;
-              case DALTALINRoot.DALTALINBrickBase.DALTALINBrickSize.L:
+              case CNBRoot.CNBBrickBase.CNBBrickSize.L:
                   sequence.Append(transform.DOScale(0.5f, 0.5f ).From().SetEase(Ease.OutCirc));
                   break;
-              case DALTALINRoot.DALTALINBrickBase.DALTALINBrickSize.XL:
+              case CNBRoot.CNBBrickBase.CNBBrickSize.XL:
                   transform.localScale = new Vector3(1.25f, 1.25f, 1.25f);
                   sequence.Append(transform.DOScale(0.6f, 0.5f ).From().SetEase(Ease.OutCirc));
                   break;

@@ -258,9 +258,12 @@ namespace UnityEngine
     {
         public static string identifier { get; set; } = "com.example.cannon";
         /// <summary>Every URL asked to open, newest last.</summary>
+        public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static readonly List<string> OpenedUrls = new List<string>();
         public static void OpenURL(string url) => OpenedUrls.Add(url);
     }
+
+    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
     public class Sprite : Object
     {
@@ -287,7 +290,12 @@ namespace UnityEngine
             assets[path] = asset;
             if (asset is GameObject go && go.transform.parent == null) go.transform.SetParent(PrefabRoot, false);
         }
-        public static T Load<T>(string path) where T : Object => assets.TryGetValue(path, out var a) ? a as T : null;
+        /// <summary>Art the host did not register loads as a blank sprite of the asked name.</summary>
+        public static T Load<T>(string path) where T : Object
+        {
+            if (!assets.TryGetValue(path, out var a) && typeof(T) == typeof(Sprite)) assets[path] = a = new Sprite(path.Substring(path.LastIndexOf('/') + 1));
+            return a as T;
+        }
         public static Object Load(string path) => Load<Object>(path);
     }
 }

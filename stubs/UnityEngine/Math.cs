@@ -151,6 +151,11 @@ namespace UnityEngine
         public static int RoundToInt(float f) => (int)Math.Round(f, MidpointRounding.ToEven);
         public static float Clamp(float v, float lo, float hi) => v < lo ? lo : v > hi ? hi : v;
         public static float Clamp01(float v) => Clamp(v, 0, 1);
+        public const float PI = (float)Math.PI;
+        public static float Sin(float f) => (float)Math.Sin(f);
+        public static float Cos(float f) => (float)Math.Cos(f);
+        public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
+        public static float Ceil(float f) => (float)Math.Ceiling(f);
 
         public static float SmoothDamp(float current, float target, ref float velocity, float smoothTime, float maxSpeed, float deltaTime)
         {
@@ -181,6 +186,7 @@ namespace UnityEngine
         /// <summary>Integer range: min inclusive, max exclusive (min when max is not above it).</summary>
         public static int Range(int min, int max) => max > min ? _rng.Next(min, max) : max < min ? _rng.Next(max + 1, min + 1) : min;
         /// <summary>Float range: both ends inclusive.</summary>
+        public static float value => (float)_rng.NextDouble();
         public static float Range(float min, float max) => min + (float)_rng.NextDouble() * (max - min);
         [Obsolete("Use Random.Range")]
         public static float RandomRange(float min, float max) => Range(min, max);

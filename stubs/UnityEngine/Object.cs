@@ -29,6 +29,8 @@ namespace UnityEngine
         public static void Destroy(Object o) { if (o) Engine.DestroyLater(o); }
         public static void DestroyImmediate(Object o) { if (o) Engine.DestroyNow(o); }
         public static void DontDestroyOnLoad(Object o) { if (o is GameObject go) Engine.kept.Add(go); }
+        public static T FindObjectOfType<T>() where T : Object =>
+            Engine.AllObjects.Where(g => g && g.activeInHierarchy).Select(g => g.GetComponent(typeof(T)) as T).FirstOrDefault(c => c != null);
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object => Instantiate(original, parent, false);
         public static T Instantiate<T>(T original) where T : Object => Instantiate(original, null, false);

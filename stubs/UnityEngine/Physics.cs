@@ -73,12 +73,12 @@ namespace UnityEngine
             touching.UnionWith(now);
         }
 
-        /// <summary>Delivers OnCollisionEnter2D to both sides, each told about the other.</summary>
+        /// <summary>Delivers OnCollisionEnter2D to both sides of a contact found in the step, each told about
+        /// the other, even when the first side's handler has switched itself off.</summary>
         public static void Collide(Collider2D a, Collider2D b)
         {
             a.gameObject.SendMessage("OnCollisionEnter2D", new Collision2D { gameObject = b.gameObject, collider = b, otherCollider = a });
-            if (!b.destroyed && b.gameObject.activeInHierarchy)
-                b.gameObject.SendMessage("OnCollisionEnter2D", new Collision2D { gameObject = a.gameObject, collider = a, otherCollider = b });
+            b.gameObject.SendMessage("OnCollisionEnter2D", new Collision2D { gameObject = a.gameObject, collider = a, otherCollider = b });
         }
     }
 
