@@ -1,6 +1,7 @@
 // Stand-in for Unity's 2D physics and particle systems: bodies move by velocity and gravity each
 // frame, circle colliders that start to touch send OnCollisionEnter2D to both objects (unless
-// their layers are set to ignore each other), and particle modules keep the values set on them.
+// their layers are set to ignore each other), a body bounces off the box walls it runs into, and
+// particle modules keep the values set on them.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -27,6 +28,21 @@ namespace UnityEngine
         internal float WorldRadius { get { var s = transform.lossyScale; return radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Abs(s.y)); } }
     }
 
+    /// <summary>An unrotated box, as the play area's walls are; a body touching it bounces off.</summary>
+    public class BoxCollider2D : Collider2D
+    {
+        public Vector2 size { get; set; } = Vector2.one;
+        public Vector2 offset { get; set; }
+
+        /// <summary>The point of the box nearest to p, in world space.</summary>
+        internal Vector3 Closest(Vector3 p)
+        {
+            var c = transform.TransformPoint(offset);
+            var half = Vector3.Scale(transform.lossyScale, (Vector3)size) * 0.5f;
+            return new Vector3(Mathf.Clamp(p.x, c.x - Mathf.Abs(half.x), c.x + Mathf.Abs(half.x)), Mathf.Clamp(p.y, c.y - Mathf.Abs(half.y), c.y + Mathf.Abs(half.y)), p.z);
+        }
+    }
+
     public class Collision2D
     {
         public GameObject gameObject { get; internal set; }
@@ -40,7 +56,7 @@ namespace UnityEngine
     {
         public static Vector2 gravity = new Vector2(0, -9.81f);
         static readonly HashSet<(int, int)> ignored = new HashSet<(int, int)>();
-        static readonly HashSet<(CircleCollider2D, CircleCollider2D)> touching = new HashSet<(CircleCollider2D, CircleCollider2D)>();
+        static readonly HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
 
         public static void IgnoreLayerCollision(int a, int b, bool ignore = true)
         {
@@ -58,7 +74,21 @@ namespace UnityEngine
                 rb.transform.Rotate(new Vector3(0, 0, rb.angularVelocity * dt));
             }
             var cols = live.SelectMany(g => g.GetComponents<CircleCollider2D>()).Where(c => c.enabled).ToList();
-            var now = new HashSet<(CircleCollider2D, CircleCollider2D)>();
+            var boxes = live.SelectMany(g => g.GetComponents<BoxCollider2D>()).Where(c => c.enabled).ToList();
+            var now = new HashSet<(Collider2D, Collider2D)>();
+            foreach (var a in cols.Where(c => c.attachedRigidbody != null))
+                foreach (var b in boxes.Where(b => !ignored.Contains((a.gameObject.layer, b.gameObject.layer))))
+                {
+                    var centre = a.transform.TransformPoint(a.offset);
+                    var away = centre - b.Closest(centre);
+                    if (away.magnitude > a.WorldRadius) continue;
+                    now.Add((a, b));
+                    // A body moving into a wall bounces back off it.
+                    var normal = (Vector2)away.normalized;
+                    var rb = a.attachedRigidbody;
+                    var into = Vector3.Dot(rb.velocity, normal);
+                    if (!a.isTrigger && !b.isTrigger && into < 0) rb.velocity -= normal * (2 * into);
+                }
             for (int i = 0; i < cols.Count; i++)
                 for (int j = i + 1; j < cols.Count; j++)
                 {
