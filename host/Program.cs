@@ -33,6 +33,7 @@ namespace Host
             Scenes.Start();
             Engine.Tick();
             for (var i = 0; i < 600 && SceneManager.GetActiveScene().name != "CNB_Main"; i++) Engine.Tick();
+            Engine.Run(0.5f);
             return "scene " + SceneManager.GetActiveScene().name + ", loaded " + string.Join(" > ", SceneManager.Loaded) + "\n" + State();
         }
 
@@ -65,6 +66,10 @@ namespace Host
                 case "pause": Controller.PauseGame(); return State();
                 case "play":
                     // Play without brick launches, so single bricks can be tried out.
+                    if (Bricks.GetComponent<CNBGameMode.CNBGameModeBase>() == null) MonoSingleton<CNBBrickLauncher>.Instance.InitGameMode();
+                    else MonoSingleton<CNBBrickLauncher>.Instance.Init();
+                    var holder = MonoSingleton<CNBGunCarriage>.Instance;
+                    holder.MoveGunCarriage(holder.transform.localPosition.x, holder.oPosition.y, true);
                     Controller.CurGameStatus = CNBGameStatus.Gaming;
                     return State();
                 case "down": FingerGestures.Down(new Vector2(F(1), F(2))); Engine.Tick(); return Gun();

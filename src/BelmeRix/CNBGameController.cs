@@ -67,6 +67,9 @@ namespace BelmeRix
             {
                 launcher.Init();
             }
+            // The cannon starts from its resting place, which its move controller then holds.
+            var gun = MonoSingleton<CNBGunCarriage>.Instance;
+            gun.MoveGunCarriage(gun.transform.localPosition.x, gun.oPosition.y, true);
             CurGameStatus = CNBGameStatus.Gaming;
             launcher.StartLaunch();
         }
@@ -161,7 +164,7 @@ namespace BelmeRix
             MonoSingleton<CNBBrickLauncher>.Instance.ClearScene();
             MonoSingleton<CNBGameCoinCollectionLauncher>.Instance.Init();
             MonoSingleton<CNBGunCarriage>.Instance.Init();
-            MonoSingleton<CNBGunCarriage>.Instance.MoveGunCarriage(0, MonoSingleton<CNBGunCarriage>.Instance.oPosition.y, false);
+            MonoSingleton<CNBGunCarriage>.Instance.MoveGunCarriage(0, MonoSingleton<CNBGunCarriage>.Instance.oPosition.y, true);
             CurScore = 0;
             CurCoin = 0;
             CurDiamond = 0;

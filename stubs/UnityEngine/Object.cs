@@ -245,7 +245,9 @@ namespace UnityEngine
         public void SetSiblingIndex(int i) { if (parentField == null) return; parentField.children.Remove(this); parentField.children.Insert(Math.Min(i, parentField.children.Count), this); }
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
-        public Transform Find(string n) => children.FirstOrDefault(c => c.gameObject.name == n);
+        /// <summary>The child of that name, or the descendant at a path such as "a/b".</summary>
+        public Transform Find(string n) =>
+            n.Split('/').Aggregate(this, (t, part) => t?.children.FirstOrDefault(c => c.gameObject.name == part));
 
         public Vector3 localPosition { get => _localPosition; set => _localPosition = value; }
         public Quaternion localRotation { get => _localRotation; set => _localRotation = value; }
