@@ -25,16 +25,23 @@ namespace Host
             "load | offline | online | run <s> | state | mode cannon|popodino|plane | level <n> | coins <n> | diamonds <n> | start | pause | play\n" +
             "down|drag|up <x> <y> (screen pixels) | fire <s> | brick <prefab> <number> [x y] | bricks | snow | clear | clearnear <x> <y>\n" +
             "skin <id> | map <id> | tool <1-4> | boost Coins|FireSpeed|MagnetForce|Shield <s> | die | effect split|fall|watercolor\n" +
-            "bg | store cannon|bullet|map | scroll <i> | click <button> | toggle <name> | levelup | gameover | focus | adready | views | quit";
+            "bg | store cannon|bullet|map | scroll <i> | click <button> | toggle <name> | levelup | gameover | gift <level> <coins> | focus | adready | views | quit";
 
         /// <summary>Starts the game at its loading scene and waits until the main scene is up.</summary>
         public string Load()
         {
             Scenes.Start();
+            return AwaitMain();
+        }
+
+        static string AwaitMain()
+        {
             Engine.Tick();
             for (var i = 0; i < 600 && SceneManager.GetActiveScene().name != "CNB_Main"; i++) Engine.Tick();
             Engine.Run(0.5f);
-            return "scene " + SceneManager.GetActiveScene().name + ", loaded " + string.Join(" > ", SceneManager.Loaded) + "\n" + State();
+            var panel = GameObject.Find("noNetworkView");
+            return "scene " + SceneManager.GetActiveScene().name + ", loaded " + string.Join(" > ", SceneManager.Loaded) +
+                (panel ? ", no-network panel shown" : "") + "\n" + State();
         }
 
         public string Do(string line)
@@ -45,12 +52,14 @@ namespace Host
             switch (a[0])
             {
                 case "load": return Load();
-                case "offline": Application.internetReachability = NetworkReachability.NotReachable; return "network off";
+                case "offline":
+                    Application.internetReachability = NetworkReachability.NotReachable;
+                    return SceneManager.Loaded.Count == 0 ? Load() : "network off";
                 case "online":
                     Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
                     var panel = GameObject.Find("noNetworkView");
                     if (panel) panel.GetComponent<CNBWindow.CNBWindowBase>().Dismiss();
-                    return "network on";
+                    return AwaitMain();
                 case "run": Engine.Run(F(1)); return State();
                 case "state": return State();
                 case "mode": Controller.CurGameMode = Enum.Parse<CNBGameModeConfig.CNBGameModeType>(a[1], true); return "mode " + Controller.CurGameMode;
@@ -144,6 +153,10 @@ namespace Host
                     return State();
                 case "gameover": Controller.GameOver(); Engine.Run(2); return State();
                 case "focus": Engine.Broadcast("OnApplicationFocus", true); Engine.Run(3); return State() + " opened=" + string.Join(",", Application.OpenedUrls);
+                case "gift":
+                    // The remote config as the gift client would have fetched it.
+                    PlayerPrefs.SetString(GiftClient.GiftConfigCache.SettingsKey, "{\"bonus_config\":{\"like_bonus\":{\"enable\":true,\"reward\":" + int.Parse(a[2]) + ",\"effect_requirement\":{\"level\":" + int.Parse(a[1]) + "}}}}");
+                    return "rate-us bonus of " + a[2] + " coins at level " + a[1];
                 case "adready": FyberPlugin.AdPlayer.Ready = true; return "an interstitial is ready";
                 case "views": return Views();
                 default: return "unknown command; commands:\n" + Help;
@@ -247,10 +260,13 @@ namespace Host
         public static int Main(string[] args)
         {
             var host = new GameHost();
-            Console.WriteLine(host.Load());
             var lines = args.Length > 0 ? string.Join(" ", args).Split(';') : ReadLines();
+            var first = true;
             foreach (var line in lines)
             {
+                // The game starts at once, unless it is to start with no network.
+                if (first && line.Trim() != "offline") Console.WriteLine(host.Load());
+                first = false;
                 if (line.Trim() == "quit") break;
                 Console.WriteLine("> " + line.Trim());
                 Console.WriteLine(host.Do(line));

@@ -36,8 +36,9 @@ namespace CNBView
     }
 
     /// <summary>
-    /// Offers the coins and diamonds won in this level once more for a rewarded ad. AfterQuit gets
-    /// whether the bonus was collected and the bonus coins (x) and diamonds (y).
+    /// Offers the coins and diamonds won in this level once more for a rewarded ad; its close
+    /// button declines. AfterQuit gets whether the bonus was collected and the bonus coins (x) and
+    /// diamonds (y).
     /// </summary>
     public class CNBGameResultBonusView : MonoBehaviour
     {
@@ -62,6 +63,7 @@ namespace CNBView
         {
             _allObjects = GameUIUtils.CollectAllGameObjects(gameObject);
             _allObjects["AdBtn"].GetComponent<Button>().onClick.AddListener(WatchAdForBonus);
+            _allObjects["CloseBtn"].GetComponent<Button>().onClick.AddListener(Close);
         }
 
         void Start()
