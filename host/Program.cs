@@ -23,7 +23,7 @@ namespace Host
 
         public const string Help =
             "load | offline | online | run <s> | state | mode cannon|popodino|plane | level <n> | coins <n> | diamonds <n> | start | pause | play\n" +
-            "down|drag|up <x> <y> (screen pixels) | fire <s> | brick <prefab> <number> [x y] | bricks | snow | clear | clearnear <x> <y>\n" +
+            "down|drag|up <x> <y> (screen pixels) | fire <s> | brick <prefab> <number> [x y [vx vy]] | bricks | snow | clear | clearnear <x> <y>\n" +
             "skin <id> | map <id> | tool <1-4> | boost Coins|FireSpeed|MagnetForce|Shield <s> | die | effect split|fall|watercolor\n" +
             "bg | store cannon|bullet|map | scroll <i> | click <button> | toggle <name> | levelup | gameover | gift <level> <coins> | focus | adready | views | quit";
 
@@ -91,10 +91,10 @@ namespace Host
                     FingerGestures.Up(at);
                     Engine.Tick();
                     return State() + "\n" + Brick();
-                case "brick": return SpawnBrick(a[1], F(2), a.Length > 4 ? new Vector2(F(3), F(4)) : new Vector2(0, 0));
+                case "brick": return SpawnBrick(a[1], F(2), a.Length > 4 ? new Vector2(F(3), F(4)) : Vector2.zero, a.Length > 6 ? new Vector2(F(5), F(6)) : Vector2.zero);
                 case "bricks":
                     return string.Join("\n", MonoSingleton<CNBBrickLauncher>.Instance.GetAllBrick().Select(b =>
-                        $"{b.name} number={b.GetComponent<CNBRoot.CNBBrickBase>()._curNumber.ToString("0.#", Inv)} at={V(b.transform.localPosition)} velocity={V(b.GetComponent<Rigidbody2D>().velocity)}"));
+                        $"{b.name} number={b.GetComponent<CNBRoot.CNBBrickBase>()._curNumber.ToString("0.#", Inv)} at={V(b.transform.localPosition)} velocity={V(b.GetComponent<Rigidbody2D>().velocity, "0.##")}"));
                 case "snow": Bricks.GetComponent<CNBGameMode.CNBPlaneMode>().SlowAllBricks(); return Do("bricks");
                 case "clear": MonoSingleton<CNBBrickLauncher>.Instance.ClearScene(); Engine.Tick(); return State();
                 case "clearnear": MonoSingleton<CNBBrickLauncher>.Instance.ClearSceneDistance(new Vector3(F(1), F(2))); Engine.Tick(); return State();
@@ -200,7 +200,7 @@ namespace Host
         }
 
         static T Find<T>() where T : Component => UnityEngine.Object.FindObjectOfType<T>();
-        static string V(Vector3 v) => $"({v.x.ToString("0", Inv)},{v.y.ToString("0", Inv)})";
+        static string V(Vector3 v, string format = "0") => $"({v.x.ToString(format, Inv)},{v.y.ToString(format, Inv)})";
 
         /// <summary>The screen pixel of a canvas point, as a finger would touch it.</summary>
         static Vector2 Camera(Vector3 canvas)

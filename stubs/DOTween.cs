@@ -131,7 +131,14 @@ namespace DG.Tweening
 
         static void Update(float dt, float unscaledDt)
         {
-            foreach (var t in tweens.ToArray().Where(t => !t.nested)) t.Update(t.unscaled ? unscaledDt : dt);
+            // As in DOTween's safe mode, a tween whose target object was destroyed is killed.
+            foreach (var t in tweens.Where(t => t.target is UnityEngine.Object o && !o && !ReferenceEquals(o, null))) t.active = false;
+            foreach (var t in tweens.ToArray().Where(t => !t.nested && t.active))
+            {
+                // Safe mode again: a tween that fails on a missing object is logged and killed.
+                try { t.Update(t.unscaled ? unscaledDt : dt); }
+                catch (NullReferenceException e) { t.active = false; Debug.LogWarning("DOTween: tween killed, " + e.Message); }
+            }
             tweens.RemoveAll(t => !t.active);
         }
 

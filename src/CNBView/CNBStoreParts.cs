@@ -135,7 +135,7 @@ namespace CNBView
     }
 
     /// <summary>
-    /// The currency shop. Its list scrolls between the diamond page and the coin page; leaving it
+    /// The currency shop. Its "PageList" scrolls between the diamond page and the coin page; leaving it
     /// gives the wallet's add buttons back when ShowUserPackageAdd is set.
     /// </summary>
     public class CNBDiamondStoreView : MonoBehaviour
@@ -147,7 +147,7 @@ namespace CNBView
         void Awake()
         {
             _allObjects = GameUIUtils.CollectAllGameObjects(gameObject);
-            _allObjects["BackBtn"].GetComponent<Button>().onClick.AddListener(() =>
+            _allObjects["ShopBackBtn"].GetComponent<Button>().onClick.AddListener(() =>
             {
                 var data = new Hashtable();
                 data["HideCoinsAdd"] = !ShowUserPackageAdd;
@@ -160,7 +160,7 @@ namespace CNBView
 
         public void MoveToCoinView()
         {
-            _allObjects["StoreList"].GetComponent<ScrollRect>().horizontalNormalizedPosition = 1f;
+            _allObjects["PageList"].GetComponent<ScrollRect>().horizontalNormalizedPosition = 1f;
         }
     }
 
