@@ -102,25 +102,30 @@ namespace CNBGameMode
 
         public override void AfterBigBricksCrash(CNBBrickBase cnbBrick, Vector3 position)
         {
+            // The crashed ball is back in the pool and may be reused for a piece below, so its
+            // values are read first.
+            var split = cnbBrick.LeftSplitCount;
+            var size = cnbBrick.CurBrickInfo.BrickSize;
+            var number = Mathf.Ceil(cnbBrick.CurBrickInfo.InitialNumber / 2);
             if (!CNBGameToolsLauncher.Instance.LaunchFromNormalBrick(position))
             {
                 CNBGameCoinCollectionLauncher.Instance.Launch(position);
             }
-            CNBBrickSplitEffectLauncher.Instance.LaunchBrickSplitParticleEffect(position, cnbBrick.CurBrickInfo.BrickSize);
-            if (cnbBrick.LeftSplitCount > 0)
+            CNBBrickSplitEffectLauncher.Instance.LaunchBrickSplitParticleEffect(position, size);
+            if (split > 0)
             {
-                CNBBrickSplitLauncher.Instance.LaunchBrickSplitEffect(position, cnbBrick.CurBrickInfo.BrickSize);
-                var bounce = CNBGameDataSetting.BrickBouncingSpeed[cnbBrick.LeftSplitCount - 1];
+                CNBBrickSplitLauncher.Instance.LaunchBrickSplitEffect(position, size);
+                var bounce = CNBGameDataSetting.BrickBouncingSpeed[split - 1];
                 for (var side = -1; side <= 1; side += 2)
                 {
-                    LaunchBall(position, Mathf.Ceil(cnbBrick._oldNumber / 2), cnbBrick.LeftSplitCount - 1, new Vector2(side * bounce.x, bounce.y / 2), false);
+                    LaunchBall(position, number, split - 1, new Vector2(side * bounce.x, bounce.y / 2), false);
                 }
             }
             else
             {
                 var burst = TrashMan.spawn(CNBGameViewConst.BrickSplitColorEffect, position);
                 burst.transform.SetParent(CNBBrickSplitLauncher.Instance.transform, false);
-                burst.GetComponent<CNBBrickSplitEffect>().Launch(cnbBrick.CurBrickInfo.BrickSize);
+                burst.GetComponent<CNBBrickSplitEffect>().Launch(size);
                 AfterSmallBricksCrash();
             }
         }
