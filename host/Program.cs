@@ -245,7 +245,7 @@ namespace Host
         static string Views()
         {
             var canvas = GameObject.Find("Canvas");
-            return canvas ? string.Join(",", canvas.transform.Cast<Transform>().Where(t => t.gameObject.activeSelf && t.name.Contains("View") || t.name.Contains("Container")).Select(t => t.name)) : "";
+            return canvas ? string.Join(",", canvas.transform.Cast<Transform>().Where(t => t.gameObject.activeSelf && (t.name.Contains("View") || t.name.Contains("Container"))).Select(t => t.name)) : "";
         }
 
         public static string State()
