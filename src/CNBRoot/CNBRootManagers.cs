@@ -133,8 +133,6 @@ namespace CNBRoot
             }
             Post(CNBView.CNBLoadingViewNotificationConst.Progress, 0.3f);
             yield return null;
-            // Reads the saved data and skin tables before the main scene needs them.
-            var unused = CNBDataMananger.Instance.Coin + CNBView.CNBSkinManager.Instance.UnlockedSkinIdList.Count;
             Post(CNBView.CNBLoadingViewNotificationConst.Progress, 0.6f);
             yield return null;
             Post(CNBView.CNBLoadingViewNotificationConst.Progress, 1.0f);
