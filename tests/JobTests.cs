@@ -158,7 +158,9 @@ public class JobTests
         Assert.Contains("Shield=10s; shield=True, cannon layer=11", host.Do("tool 4"));
         // Shielded, a falling brick passes through the cannon.
         Assert.Contains("dead=False", host.Do("die"));
-        host.Do("run 10");
+        // Another boost runs on while the shield runs out, and play goes on.
+        host.Do("boost FireSpeed 20");
+        Assert.Contains("status=Gaming", host.Do("run 10"));
         Assert.Contains("dead=True", host.Do("die"));
         Assert.Equal(CNBGameStatus.GameOver, World.Controller.CurGameStatus);
         Assert.True(WindowManager.GetView("CNBGameOverResultView"));

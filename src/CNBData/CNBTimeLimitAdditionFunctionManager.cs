@@ -68,6 +68,7 @@ namespace CNBData
         {
             foreach (var type in remainSeconds.Keys.ToList())
             {
+                if (!remainSeconds.ContainsKey(type)) continue;
                 remainSeconds[type] -= Time.deltaTime;
                 if (remainSeconds[type] <= 0)
                 {
