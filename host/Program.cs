@@ -136,11 +136,14 @@ namespace Host
                     Engine.Tick();
                     return Store();
                 case "scroll":
+                    if (!GameObject.Find("StoreList")) return "no store open";
                     var list = GameObject.Find("StoreList").GetComponent<CNBScrollContent>();
                     list.index = int.Parse(a[1]);
                     list.MoveScroll();
                     return Store();
-                case "toggle": GameObject.Find(a[1]).GetComponent<Toggle>().isOn = true; Engine.Tick(); return Store();
+                case "toggle":
+                    if (!GameObject.Find(a[1])) return "no toggle " + a[1];
+                    GameObject.Find(a[1]).GetComponent<Toggle>().isOn = true; Engine.Tick(); return Store();
                 case "click":
                     var button = GameObject.Find(a[1]);
                     if (!button) return "no button " + a[1];
@@ -169,7 +172,7 @@ namespace Host
             var go = TrashMan.spawn(prefab, at);
             if (!go) return "no brick " + prefab;
             go.transform.SetParent(Bricks, false);
-            var type = Enum.GetValues<CNBPlaneBrick.CNBPlaneBrickType>().FirstOrDefault(t => prefab.Replace("Satelite", "SateliteAround").EndsWith("Plane" + t + "Brick"));
+            var type = prefab == CNBGameViewConst.PlanePopoBrick ? CNBPlaneBrick.CNBPlaneBrickType.Split : Enum.GetValues<CNBPlaneBrick.CNBPlaneBrickType>().FirstOrDefault(t => prefab.Replace("Satelite", "SateliteAround").EndsWith("Plane" + t + "Brick"));
             lastBrick = go.GetComponent<CNBPlaneBrick>();
             lastBrick.Launch(new CNBPlaneBrick.CNBPlaneBrickInfo { BrickType = CNBRoot.CNBBrickBase.CNBBrickType.Ball, InitialNumber = number, SplitCount = 1, BrickSizeNum = 150, PlaneBrickTypeType = type }, velocity);
             Engine.Tick();

@@ -47,7 +47,7 @@ public class JobTests
         var host = World.Start();
         host.Do("mode plane");
         host.Do("play");
-        foreach (var prefab in new[] { "CNBPlaneBrick", "CNBPlaneSnowBrick", "CNBPlaneIceBrick", "CNBPlaneDefenseBrick", "CNBPlanePopoBrick", "CNBPlaneGoldenBrick",
+        foreach (var prefab in new[] { "CNBPlaneBrick", "CNBPlaneSnowBrick", "CNBPlaneIceBrick", "CNBPlaneDefenseBrick", "CNBPlaneGoldenBrick",
             "CNBPlaneToolBrick", "CNBPlaneUnknownBrick", "CNBPlaneKnifeBrick", "CNBPlaneSateliteBallBrick", "CNBPlaneSateliteDiamondBrick" })
         {
             host.Do("clear");
@@ -56,6 +56,11 @@ public class JobTests
             Assert.Contains("alive=False", result);
             Assert.Contains("destroyed by Bullet", result);
         }
+        // A Popo brick breaks into two pieces, one each side of where it broke.
+        host.Do("clear");
+        host.Do("brick CNBPlanePopoBrick 1 0 100");
+        Assert.Contains("bricks=2", host.Do("fire 0.6"));
+        Assert.Equal(new[] { -1, 1 }, MonoSingleton<CNBBrickLauncher>.Instance.GetAllBrick().Select(b => System.Math.Sign(b.transform.localPosition.x)).Order());
         host.Do("clear");
         host.Do("brick CNBPlaneStoneBrick 1 0 100");
         Assert.Contains("alive=True number=1 destroyed by Bullet", host.Do("fire 1"));
