@@ -136,14 +136,16 @@ namespace Host
                     Engine.Tick();
                     return Store();
                 case "scroll":
-                    if (!GameObject.Find("StoreList")) return "no store open";
-                    var list = GameObject.Find("StoreList").GetComponent<CNBScrollContent>();
+                    var storeList = GameObject.Find("StoreList");
+                    if (!storeList) return "no store open";
+                    var list = storeList.GetComponent<CNBScrollContent>();
                     list.index = int.Parse(a[1]);
                     list.MoveScroll();
                     return Store();
                 case "toggle":
-                    if (!GameObject.Find(a[1])) return "no toggle " + a[1];
-                    GameObject.Find(a[1]).GetComponent<Toggle>().isOn = true; Engine.Tick(); return Store();
+                    var toggle = GameObject.Find(a[1]);
+                    if (!toggle) return "no toggle " + a[1];
+                    toggle.GetComponent<Toggle>().isOn = true; Engine.Tick(); return Store();
                 case "click":
                     var button = GameObject.Find(a[1]);
                     if (!button) return "no button " + a[1];
