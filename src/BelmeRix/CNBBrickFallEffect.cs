@@ -12,7 +12,7 @@ namespace BelmeRix
     {
 		public void Launch(CNBRoot.CNBBrickBase.CNBBrickSize size){
 			// These module variables are Unity's struct handles to the live system, so setting
-			// properties on them changes the particle system itself.
+			// properties on them changes the particle system itself; lifeTime is not one of them.
 			var velocity = this.GetComponent<ParticleSystem> ().limitVelocityOverLifetime;
 			var shape = this.GetComponent<ParticleSystem> ().shape;
 			var lifeTime = this.GetComponent<ParticleSystem>().main.startLifetime;
@@ -57,6 +57,7 @@ namespace BelmeRix
                     emission.SetBurst(0, new ParticleSystem.Burst(0, 9));
                         break;
 			}
+			main.startLifetime = lifeTime;
 			this.GetComponent<ParticleSystem> ().Play ();
 		}
     }

@@ -37,7 +37,7 @@ namespace BelmeRix
             }
 
             // MainModule is a struct handle to the live system, so writing to these cached values
-            // in Launch still changes the particle systems.
+            // in Launch still changes the particle systems; the burst is a copy that Launch sets back.
             dustModule = _allobjects["Dust"].GetComponent<ParticleSystem>().main;
             circleModule = GetComponent<ParticleSystem>().main;
             circleEmissionModule = GetComponent<ParticleSystem>().emission.GetBurst(0);
@@ -70,7 +70,7 @@ namespace BelmeRix
                     circleEmissionModule.cycleCount = 300;
                     break;
             }
-
+            GetComponent<ParticleSystem>().emission.SetBurst(0, circleEmissionModule);
 
             GetComponent<ParticleSystem>().Play();
 

@@ -44,8 +44,7 @@ namespace BelmeRix
             _allobjects["Point"].GetComponent<Image>().color = colors[idx];
           Sequence sequence=  DOTween.Sequence();
           // From() makes each scale tween start at the given value and grow to the localScale set
-          // just before. For S it grows 0.25 → 0.5 over 0.5 s. L sets no scale, so it grows from
-          // 0.5 to whatever scale the object already has.
+          // just before. For S it grows 0.25 → 0.5 over 0.5 s, and for L 0.5 → 1.
           switch (size)
           {
               case CNBRoot.CNBBrickBase.CNBBrickSize.S:
@@ -57,6 +56,7 @@ namespace BelmeRix
                   sequence.Append(transform.DOScale(0.4f, 0.5f).From().SetEase(Ease.OutCirc));
                   break;
               case CNBRoot.CNBBrickBase.CNBBrickSize.L:
+                  transform.localScale = new Vector3(1f, 1f, 1f);
                   sequence.Append(transform.DOScale(0.5f, 0.5f ).From().SetEase(Ease.OutCirc));
                   break;
               case CNBRoot.CNBBrickBase.CNBBrickSize.XL:
