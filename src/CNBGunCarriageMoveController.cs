@@ -3,8 +3,8 @@
  * every frame with SmoothDamp. Awake adds the drag, finger-down and finger-up recognizers and
  * works out the screen size in design units. The gesture handlers, or callers such as
  * CNBGunCarriage, call MoveGunCarriage to clamp and store the target. Update moves toward that
- * target while canMove is set and the game is in Gaming or ignoreGameStatus is set, and passes
- * each frame's x change to the main cannon's DragMove.
+ * target while canMove is set and the game is in Gaming (or UpGrade outside plane mode) or
+ * ignoreGameStatus is set, and passes each frame's x change to the main cannon's DragMove.
  */
 using BelmeRix;
 using UnityEngine;
@@ -213,7 +213,9 @@ public class CNBGunCarriageMoveController: CNBGameBaseObject
     {
         if (canMove)
         {
-            if (MonoSingleton<CNBGameController>.Instance.CurGameStatus == CNBGameStatus.Gaming || _ignoreGameStatus)
+            if (MonoSingleton<CNBGameController>.Instance.CurGameStatus == CNBGameStatus.Gaming || _ignoreGameStatus
+                || (MonoSingleton<CNBGameController>.Instance.CurGameStatus == CNBGameStatus.UpGrade &&
+                    MonoSingleton<CNBGameController>.Instance.CurGameMode != CNBGameModeConfig.CNBGameModeType.Plane))
             {
                 // With ignoreTimeScale set, a fixed 0.015 s step is used, so the glide still
                 // advances when a zero time scale makes Time.deltaTime zero.

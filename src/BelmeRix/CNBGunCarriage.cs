@@ -24,7 +24,7 @@ namespace BelmeRix
     {
         /// <summary>
         /// Model created from the skin prefab. It stays null until Start runs OnCannonSkinChange,
-        /// which is why Init, Show and the fire and colour calls check it first.
+        /// which is why Init, HasShield, Show and the fire and colour calls check it first.
         /// </summary>
         private CNBGunCarriageModel _curGunCarriageModel;
         /// <summary>
@@ -105,8 +105,8 @@ namespace BelmeRix
         
         /// <summary>
         /// Only the shield type is handled. A value of 2 from the manager means the shield is on
-        /// and the invincible layer is used. Any other value runs Init, which clears every boost
-        /// countdown, not just the shield's.
+        /// and the invincible layer is used. Any other value runs Init without clearing the other
+        /// boosts' countdowns.
         /// </summary>
         private void ChangeAdditionFunction(CNBTimeLimitAdditionFunctionManager.DoubleFunctionType type)
         {
@@ -120,7 +120,7 @@ namespace BelmeRix
                 }
                 else
                 {
-                    Init();
+                    Init(false);
                 }
             }
         }
@@ -128,7 +128,7 @@ namespace BelmeRix
         /// <summary>
         /// 初始化
         /// </summary>
-        public void Init()
+        public void Init(bool clearCountDown = true)
         {
             // Show(true) clears isDead and re-enables movement; it does nothing until the model
             // exists.
@@ -136,7 +136,10 @@ namespace BelmeRix
             if (_curGunCarriageModel != null)
             {
                 _curGunCarriageModel.ShowShield(false);
-                MonoSingleton<CNBTimeLimitAdditionFunctionManager>.Instance.ClearAllAdditionFunctionCountDown();
+                if (clearCountDown)
+                {
+                    MonoSingleton<CNBTimeLimitAdditionFunctionManager>.Instance.ClearAllAdditionFunctionCountDown();
+                }
             }
 
             ChangeLayer(CNBGameController.CNBGunCarriageLayer);
@@ -151,7 +154,10 @@ namespace BelmeRix
             // Puts the cannon and all its children on the invincible layer; Init switches them
             // back to the normal layer.
             ChangeLayer(CNBGameController.CNBGunCarriageInvincibleLayer);
-            _curGunCarriageModel.ShowShield(true);
+            if (_curGunCarriageModel != null)
+            {
+                _curGunCarriageModel.ShowShield(true);
+            }
         }
 
 
