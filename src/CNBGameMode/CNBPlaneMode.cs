@@ -162,10 +162,11 @@ namespace CNBGameMode
             MakeRandomGrab(brickArrangeModel.XLsize, 3);
 
             // Pass is written to the launcher and read back as this level's brick total; the crash
-            // count restarts at zero.
+            // count restarts at zero, with no golden brick scheduled.
             CNBBrickLauncher.Instance.MaxSmallBrickCount = brickArrangeModel.Pass;
             _maxBrickCount = CNBBrickLauncher.Instance.MaxSmallBrickCount;
             _curBrickCount = 0;
+            goldenBrickIndex = -1;
             // Golden bricks can appear only on levels 6, 9, 12 and so on, each with a 1 in 5
             // chance.
             if (MonoSingleton<CNBGameData>.Instance.GameLevel >= 6 && (MonoSingleton<CNBGameData>.Instance.GameLevel - 6) % 3 == 0&& rand.Next(5) == 0)
@@ -237,7 +238,7 @@ namespace CNBGameMode
         }
 
         /// <summary>
-        /// Runs the same stop-then-start sequence as StartLaunch but leaves _canLaunchBrick and the
+        /// Stops both launch loops as StartLaunch does, but leaves _canLaunchBrick and the
         /// timestamps unchanged.
         /// </summary>
         public override void StopLaunch()
@@ -247,13 +248,11 @@ namespace CNBGameMode
                 StopCoroutine(topCoroutine);
                 topCoroutine = null;
             }
-            topCoroutine = StartCoroutine(LaunchFromTop());
             if (lrCoroutine != null)
             {
                 StopCoroutine(lrCoroutine);
                 lrCoroutine = null;
             }
-            lrCoroutine = StartCoroutine(LaunchFromLeftRight());
         }
 
         /// <summary>
@@ -330,7 +329,7 @@ namespace CNBGameMode
                 Debug.Log("[CNBBrickLauncher] GrabBricks: _curBrickCount -> " + _curBrickCount);
                 // Uniform draw from the weighted bag; the value is a size index from 0 to 3 into
                 // BrickSizeList.
-                var brickSplitCount = _levelBricksList[(new Random()).Next(_levelBricksList.Count)];
+                var brickSplitCount = _levelBricksList[rand.Next(_levelBricksList.Count)];
                 Debug.Log("[CNBBrickLauncher] GrabBricks: brick size -> " + brickSplitCount);
                 Launch(brickSplitCount, brickPosition);
             }
@@ -416,16 +415,16 @@ namespace CNBGameMode
             }
             else if (brickType == CNBPlaneBrick.CNBPlaneBrickType.Split)
             {
-                var obj = TrashMan.spawn(CNBGameViewConst.PlaneGoldenBrick, new Vector2(positionX, positionY));
+                var obj = TrashMan.spawn(CNBGameViewConst.PlanePopoBrick, new Vector2(positionX, positionY));
                 obj.transform.SetParent(CNBBrickLauncher.Instance.transform, false);
                 v.y = -20f;
                 obj.GetComponent<CNBPlaneBrick>().Launch(new CNBPlaneBrick.CNBPlaneBrickInfo()
                 {
-                    BrickType = CNBBrickBase.CNBBrickType.Diamond,
+                    BrickType = CNBBrickBase.CNBBrickType.Ball,
                     InitialNumber = planeBrickScore,
                     SplitCount = splitCount,
-                    PlaneBrickTypeType = CNBPlaneBrick.CNBPlaneBrickType.Golden,
-                    BrickSizeNum = brickSize,
+                    PlaneBrickTypeType = CNBPlaneBrick.CNBPlaneBrickType.Split,
+                    BrickSizeNum = 190,
                 }, v, isOutLaunch);
             }
             else
@@ -473,7 +472,6 @@ namespace CNBGameMode
                         // and falls straight down.
                         var offsetX = rand.Next(-(int)screenBorderSize.x / 5, (int)screenBorderSize.x / 5);
                         v.x = 0;
-                        OperateSpeed(ref v);
                         var obj = TrashMan.spawn(SateliteBrickListCurrentLevel[rand.Next(2)], new Vector2(offsetX, positionY));
                         obj.transform.SetParent(CNBBrickLauncher.Instance.transform, false);
                         obj.GetComponent<CNBPlaneBrick>().Launch(new CNBPlaneBrick.CNBPlaneBrickInfo()
