@@ -125,9 +125,8 @@ namespace CNBView
             }
             else
             {
-                // Without animation the icon shrinks to 0 in 0.11 s whether show is true or false;
-                // only the button's interactable state differs.
-                this.addImg.transform.DOScale(0f, 0.11f);
+                // Without animation the icon scales to 1 when shown or 0 when hidden, in 0.11 s.
+                this.addImg.transform.DOScale(show ? 1f : 0f, 0.11f);
             }
         }
 

@@ -203,7 +203,6 @@ namespace CNBView
 									Tip.gameObject.SetActive(true);
 								}
 							};
-							_isQuiting = false;
 						}
 					};
 					
@@ -425,7 +424,6 @@ namespace CNBView
 						Tip.gameObject.SetActive(true);
 					}
 				};
-				_isQuiting = false;
 				return;
 			}
 			// With the bonus view open, the tap tracks the level end and closes the view, and its

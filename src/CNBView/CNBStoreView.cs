@@ -593,7 +593,7 @@ namespace CNBView
             {
                 content.GetChild(0).GetComponent<CNBStoreItem>().CurItemSkinBean.HasUnlock = true;
             }
-            RefreshStorePrice(curBean.UnlockNumber);
+            RefreshStorePrice(curStoreType == CNBStoreItem.SkinType.Bullet ? Singleton<CNBDataMananger>.Instance.CurrentBulletPrice : curBean.UnlockNumber);
         }
 
         /// <summary>
