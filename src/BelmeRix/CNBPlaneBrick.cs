@@ -144,8 +144,8 @@ namespace BelmeRix
             // text would show 1.
             if (_curNumber < 1)
             {
-                // Kills tweens that target SubBrick before the object goes back to the pool.
-                DOTween.Kill(this.SubBrick);
+                // Kills tweens that target SubBrick's transform before the object goes back to the pool.
+                DOTween.Kill(this.SubBrick.transform);
                 doAfterSplit();
                 TrashMan.despawn(gameObject);
                 if (CNBData.CNBDataMananger.Instance.VibrateStatu)
