@@ -34,10 +34,32 @@ public class JobTests
         Assert.InRange(Bricks, 2, 40);
         var range = CNBGameDataSetting.GetMinAndMaxPlaneModeBrickScoreAtCurLevel();
         Assert.All(MonoSingleton<CNBBrickLauncher>.Instance.GetAllBrick(), b => Assert.InRange(b.GetComponent<CNBPlaneBrick>()._oldNumber, range.x, range.y * 3));
+        // Stopping during play stops the launches.
+        MonoSingleton<CNBBrickLauncher>.Instance.StopLaunch();
+        host.Do("clear");
+        Assert.Contains("bricks=0", host.Do("run 4"));
+        MonoSingleton<CNBBrickLauncher>.Instance.StartLaunch();
         World.Controller.GameOver();
         host.Do("clear");
         host.Do("run 4");
         Assert.Equal(0, Bricks);
+        // Level 11 schedules the split brick; level 7 never has a golden one, whatever level 6 drew.
+        var launcher = MonoSingleton<CNBBrickLauncher>.Instance;
+        host.Do("level 11");
+        launcher.Init();
+        for (var i = 0; i < 25; i++) launcher.AfterSmallBricksCrash();
+        var special = Assert.Single(launcher.GetAllBrick()).GetComponent<CNBPlaneBrick>();
+        Assert.Equal(("CNBPlanePopoBrick", CNBPlaneBrick.CNBPlaneBrickType.Split), (special.name, ((CNBPlaneBrick.CNBPlaneBrickInfo)special.CurBrickInfo).PlaneBrickTypeType));
+        for (var round = 0; round < 40; round++)
+        {
+            host.Do("clear");
+            host.Do("level 6");
+            launcher.Init();
+            host.Do("level 7");
+            launcher.Init();
+            for (var i = 0; i < 31; i++) launcher.AfterSmallBricksCrash();
+            Assert.Equal(0, Bricks);
+        }
         World.NoErrors();
     }
 
@@ -151,6 +173,9 @@ public class JobTests
         Assert.Contains("cannon at (-375,", host.Do("drag -100 300"));
         var y = MonoSingleton<CNBGunCarriage>.Instance.oPosition.y;
         Assert.Equal(y, MonoSingleton<CNBGunCarriage>.Instance.transform.localPosition.y, 1);
+        // Outside plane mode the cannon follows drags on the level-up screen too.
+        host.Do("levelup");
+        Assert.Contains("cannon at (375,", host.Do("drag 5000 300"));
         World.NoErrors();
     }
 
@@ -166,6 +191,7 @@ public class JobTests
         // Another boost runs on while the shield runs out, and play goes on.
         host.Do("boost FireSpeed 20");
         Assert.Contains("status=Gaming", host.Do("run 10"));
+        Assert.Equal(2f, MonoSingleton<CNBTimeLimitAdditionFunctionManager>.Instance.AdditionFunctionValue(CNBTimeLimitAdditionFunctionManager.DoubleFunctionType.FireSpeed));
         Assert.Contains("dead=True", host.Do("die"));
         Assert.Equal(CNBGameStatus.GameOver, World.Controller.CurGameStatus);
         Assert.True(WindowManager.GetView("CNBGameOverResultView"));
@@ -178,11 +204,18 @@ public class JobTests
         var host = World.Start();
         host.Do("play");
         Assert.Contains("CNBBrickSplitBlackEffect", host.Do("effect split"));
+        Assert.Equal(300, World.Find<CNBBrickSplitBlackWhiteEffect>().GetComponent<ParticleSystem>().emission.GetBurst(0).cycleCount);
         host.Do("map 202");
         Assert.Contains("CNBBrickSplitWhiteEffect", host.Do("effect split"));
         Assert.Contains("CNBBrickFallEffect", host.Do("effect fall"));
+        Assert.Equal(3f, World.Find<CNBBrickFallEffect>().GetComponent<ParticleSystem>().main.startLifetime.constantMax);
         host.Do("map 203");
+        // A splash used for a small ball comes back at the large size.
+        MonoSingleton<CNBBrickSplitEffectLauncher>.Instance.LaunchBrickSplitParticleEffect(Vector3.zero, CNBRoot.CNBBrickBase.CNBBrickSize.S);
+        host.Do("run 5");
         Assert.Contains("CNBWaterColor", host.Do("effect watercolor"));
+        host.Do("run 1");
+        Assert.Equal(1f, World.Find<DALTALINWaterColor>().transform.localScale.x, 2);
         World.Controller.CurGameMode = CNBGameModeConfig.CNBGameModeType.Popodino;
         Assert.Contains("CNBBrickSplitBlasstEffect", host.Do("effect split"));
         World.NoErrors();
