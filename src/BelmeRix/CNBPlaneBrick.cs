@@ -262,6 +262,8 @@ namespace BelmeRix
 
         protected void RefreshBrickUI()
         {
+            // A reused brick drops its earlier SubBrick spin before the refresh may start another.
+            DOTween.Kill(this.SubBrick.transform);
             doRefreshBrickUI();
         }
         #endregion

@@ -43,7 +43,6 @@ namespace BelmeRix
 
 				if (this.sateliteRotate)
 				{
-					DG.Tweening.DOTween.Kill(this.SubBrick.transform);
 					this.SubBrick.transform.DOLocalRotate(new UnityEngine.Vector3(0, 0, 360), 1, DG.Tweening.RotateMode.FastBeyond360).SetEase(DG.Tweening.Ease.Linear).SetLoops(-1);
 				}
 				else

@@ -22,7 +22,6 @@ namespace BelmeRix
 				this.RefreshBrickColor();
 				this.ChangeNumberColor(CNBGameDataSetting.AfterBrickHitGunCarriageNormalColor);
 				((UnityEngine.RectTransform)this.transform).sizeDelta = UnityEngine.Vector2.one * 100;
-				DG.Tweening.DOTween.Kill(this.SubBrick.transform);
 				this.SubBrick.transform.DOLocalRotate(new UnityEngine.Vector3(0, 0, 360), 1, DG.Tweening.RotateMode.FastBeyond360).SetEase(DG.Tweening.Ease.Linear).SetLoops(-1);
 			};
 		}

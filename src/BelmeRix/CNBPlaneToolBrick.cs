@@ -19,7 +19,6 @@ namespace BelmeRix
 				this.ShowBrickScore();
 				this._allObjects["OutSide"].SetActive(true);
 				this.SubBrick.SetActive(true);
-				DG.Tweening.DOTween.Kill(this.SubBrick.transform);
 				this.SubBrick.transform.DOLocalRotate(new UnityEngine.Vector3(0, 0, 360), 1, DG.Tweening.RotateMode.FastBeyond360).SetEase(DG.Tweening.Ease.Linear).SetLoops(-1);
 				this._baseImg.sprite = CNBUtil.CNBSpriteLoadHelper.LoadSprite("Game", "cnb_brick_" + this.CurBrickInfo.BrickType.ToString().ToLower() + "_base");
 				// For BrickType Ball, the shadow name becomes cnb_brick_ball_shadow_old.
