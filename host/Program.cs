@@ -176,7 +176,7 @@ namespace Host
             go.transform.SetParent(Bricks, false);
             var type = prefab == CNBGameViewConst.PlanePopoBrick ? CNBPlaneBrick.CNBPlaneBrickType.Split : Enum.GetValues<CNBPlaneBrick.CNBPlaneBrickType>().FirstOrDefault(t => prefab.Replace("Satelite", "SateliteAround").EndsWith("Plane" + t + "Brick"));
             lastBrick = go.GetComponent<CNBPlaneBrick>();
-            lastBrick.Launch(new CNBPlaneBrick.CNBPlaneBrickInfo { BrickType = CNBRoot.CNBBrickBase.CNBBrickType.Ball, InitialNumber = number, SplitCount = 1, BrickSizeNum = 150, PlaneBrickTypeType = type }, velocity);
+            lastBrick.Launch(new CNBPlaneBrick.CNBPlaneBrickInfo { BrickType = CNBRoot.CNBBrickBase.CNBBrickType.Ball, InitialNumber = number, SplitCount = 1, BrickSizeNum = 150, PlaneBrickType = type }, velocity);
             Engine.Tick();
             return Brick();
         }

@@ -49,7 +49,7 @@ public class JobTests
         launcher.Init();
         for (var i = 0; i < 25; i++) launcher.AfterSmallBricksCrash();
         var special = Assert.Single(launcher.GetAllBrick()).GetComponent<CNBPlaneBrick>();
-        Assert.Equal(("CNBPlanePopoBrick", CNBPlaneBrick.CNBPlaneBrickType.Split), (special.name, ((CNBPlaneBrick.CNBPlaneBrickInfo)special.CurBrickInfo).PlaneBrickTypeType));
+        Assert.Equal(("CNBPlanePopoBrick", CNBPlaneBrick.CNBPlaneBrickType.Split), (special.name, ((CNBPlaneBrick.CNBPlaneBrickInfo)special.CurBrickInfo).PlaneBrickType));
         for (var round = 0; round < 40; round++)
         {
             host.Do("clear");

@@ -40,7 +40,7 @@ namespace BelmeRix
 
         public  class CNBPlaneBrickInfo: CNBBrickBaseInfo
         {
-            public CNBPlaneBrickType PlaneBrickTypeType;
+            public CNBPlaneBrickType PlaneBrickType;
         }
         
         /// <summary>

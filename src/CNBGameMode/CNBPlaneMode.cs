@@ -409,7 +409,7 @@ namespace CNBGameMode
                     BrickType = CNBBrickBase.CNBBrickType.Diamond,
                     InitialNumber = planeBrickScore,
                     SplitCount = splitCount,
-                    PlaneBrickTypeType = CNBPlaneBrick.CNBPlaneBrickType.Golden,
+                    PlaneBrickType = CNBPlaneBrick.CNBPlaneBrickType.Golden,
                     BrickSizeNum = brickSize,
                 }, v, isOutLaunch);
             }
@@ -423,7 +423,7 @@ namespace CNBGameMode
                     BrickType = CNBBrickBase.CNBBrickType.Ball,
                     InitialNumber = planeBrickScore,
                     SplitCount = splitCount,
-                    PlaneBrickTypeType = CNBPlaneBrick.CNBPlaneBrickType.Split,
+                    PlaneBrickType = CNBPlaneBrick.CNBPlaneBrickType.Split,
                     BrickSizeNum = 190,
                 }, v, isOutLaunch);
             }
@@ -479,7 +479,7 @@ namespace CNBGameMode
                             BrickType = CNBBrickBase.CNBBrickType.Ball,
                             InitialNumber = planeBrickScore,
                             SplitCount = splitCount,
-                            PlaneBrickTypeType = CNBPlaneBrick.CNBPlaneBrickType.SateliteAround,
+                            PlaneBrickType = CNBPlaneBrick.CNBPlaneBrickType.SateliteAround,
                             BrickSizeNum = brickSize,
                         }, v, isOutLaunch);
                     }
@@ -502,7 +502,7 @@ namespace CNBGameMode
                             BrickType = CNBBrickBase.CNBBrickType.Ball,
                             InitialNumber = planeBrickScore,
                             SplitCount = splitCount,
-                            PlaneBrickTypeType = CNBPlaneBrick.CNBPlaneBrickType.Stone,
+                            PlaneBrickType = CNBPlaneBrick.CNBPlaneBrickType.Stone,
                             BrickSizeNum = 176,
                         }, v, isOutLaunch);
                     }
@@ -528,7 +528,7 @@ namespace CNBGameMode
                             BrickType = CNBBrickBase.CNBBrickType.Ball,
                             InitialNumber = planeBrickScore,
                             SplitCount = splitCount,
-                            PlaneBrickTypeType = CNBPlaneBrick.CNBPlaneBrickType.Snow,
+                            PlaneBrickType = CNBPlaneBrick.CNBPlaneBrickType.Snow,
                             BrickSizeNum = 190,
                         }, v, isOutLaunch);
                     }
@@ -552,7 +552,7 @@ namespace CNBGameMode
                                 BrickType = CNBBrickBase.CNBBrickType.Ball,
                                 InitialNumber = planeBrickScore,
                                 SplitCount = splitCount,
-                                PlaneBrickTypeType = CNBPlaneBrick.CNBPlaneBrickType.Stone,
+                                PlaneBrickType = CNBPlaneBrick.CNBPlaneBrickType.Stone,
                                 BrickSizeNum = brickSize,
                         }, v, isOutLaunch);
                     }
@@ -576,7 +576,7 @@ namespace CNBGameMode
                             BrickType = CNBBrickBase.CNBBrickType.Ball,
                             InitialNumber = planeBrickScore,
                             SplitCount = splitCount,
-                            PlaneBrickTypeType = CNBPlaneBrick.CNBPlaneBrickType.Split,
+                            PlaneBrickType = CNBPlaneBrick.CNBPlaneBrickType.Split,
                             BrickSizeNum = 190,
                         }, v, isOutLaunch);
                     }
@@ -600,7 +600,7 @@ namespace CNBGameMode
                             BrickType = CNBBrickBase.CNBBrickType.Ball,
                             InitialNumber = planeBrickScore,
                             SplitCount = splitCount,
-                            PlaneBrickTypeType = CNBPlaneBrick.CNBPlaneBrickType.Ice,
+                            PlaneBrickType = CNBPlaneBrick.CNBPlaneBrickType.Ice,
                             BrickSizeNum = 176,
                         }, v, isOutLaunch);
                     }
@@ -621,7 +621,7 @@ namespace CNBGameMode
                             BrickType = CNBBrickBase.CNBBrickType.Ball,
                             InitialNumber = planeBrickScore,
                             SplitCount = splitCount,
-                            PlaneBrickTypeType = CNBPlaneBrick.CNBPlaneBrickType.Defense,
+                            PlaneBrickType = CNBPlaneBrick.CNBPlaneBrickType.Defense,
                             BrickSizeNum = brickSize,
                         }, v, isOutLaunch);
                     }
@@ -642,7 +642,7 @@ namespace CNBGameMode
                             BrickType = CNBBrickBase.CNBBrickType.Ball,
                             InitialNumber = planeBrickScore,
                             SplitCount = splitCount,
-                            PlaneBrickTypeType = CNBPlaneBrick.CNBPlaneBrickType.Tool,
+                            PlaneBrickType = CNBPlaneBrick.CNBPlaneBrickType.Tool,
                             BrickSizeNum = brickSize,
                         }, v, isOutLaunch);
                     }  
@@ -742,7 +742,7 @@ namespace CNBGameMode
             if (cnbBrick.destroyType == CNBBrickBase.CNBBrickDestroyType.Bullet)
             {
                 var brickInfo = ((CNBPlaneBrick.CNBPlaneBrickInfo)cnbBrick.CurBrickInfo);
-                switch (brickInfo.PlaneBrickTypeType)
+                switch (brickInfo.PlaneBrickType)
                 {
                     case CNBPlaneBrick.CNBPlaneBrickType.Golden:
                         CNBGameCoinCollectionLauncher.Instance.GoldenLaunch(position);
@@ -774,7 +774,7 @@ namespace CNBGameMode
                                 BrickType = CNBBrickBase.CNBBrickType.Ball,
                                 InitialNumber = cnbBrick._oldNumber,
                                 SplitCount = 1,
-                                PlaneBrickTypeType = CNBPlaneBrick.CNBPlaneBrickType.Split,
+                                PlaneBrickType = CNBPlaneBrick.CNBPlaneBrickType.Split,
                                 BrickSizeNum = 190,
                             }, i == 0 ? new Vector2(-5,-5) : new Vector2(5, -5), false);
                         }
