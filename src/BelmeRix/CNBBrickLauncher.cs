@@ -122,9 +122,9 @@ namespace BelmeRix
 			gameModeBase.AfterSmallBricksCrash();
 		}
 
-		public void AfterBigBricksCrash(CNBBrickBase cnbBBrick,Vector3 position)
+		public void AfterBigBricksCrash(CNBBrickBase cnbBrick,Vector3 position)
 		{
-			gameModeBase.AfterBigBricksCrash(cnbBBrick,position);
+			gameModeBase.AfterBigBricksCrash(cnbBrick,position);
 		}
 
 		public void ClearScene() {

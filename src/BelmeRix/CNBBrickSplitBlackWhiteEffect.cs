@@ -21,7 +21,7 @@ namespace BelmeRix
 
         ParticleSystem.MainModule dustModule;
         ParticleSystem.MainModule circleModule;
-        ParticleSystem.Burst circleEmissionModule;
+        ParticleSystem.Burst circleBurst;
 
         void Awake()
         {
@@ -40,7 +40,7 @@ namespace BelmeRix
             // in Launch still changes the particle systems; the burst is a copy that Launch sets back.
             dustModule = _allobjects["Dust"].GetComponent<ParticleSystem>().main;
             circleModule = GetComponent<ParticleSystem>().main;
-            circleEmissionModule = GetComponent<ParticleSystem>().emission.GetBurst(0);
+            circleBurst = GetComponent<ParticleSystem>().emission.GetBurst(0);
         }
 
         public void Launch(CNBRoot.CNBBrickBase.CNBBrickSize size, bool randomColor = false)
@@ -52,25 +52,25 @@ namespace BelmeRix
                 case CNBRoot.CNBBrickBase.CNBBrickSize.S:
                     dustModule.startSpeedMultiplier = 6;
                     circleModule.startSpeedMultiplier = 3;
-                    circleEmissionModule.cycleCount = 120;
+                    circleBurst.cycleCount = 120;
                     break;
                 case CNBRoot.CNBBrickBase.CNBBrickSize.M:
                     dustModule.startSpeedMultiplier = 13;
                     circleModule.startSpeedMultiplier = 8;
-                    circleEmissionModule.cycleCount = 240;
+                    circleBurst.cycleCount = 240;
                     break;
                 case CNBRoot.CNBBrickBase.CNBBrickSize.L:
                     dustModule.startSpeedMultiplier = 19;
                     circleModule.startSpeedMultiplier = 13;
-                    circleEmissionModule.cycleCount = 300;
+                    circleBurst.cycleCount = 300;
                     break;
                 case CNBRoot.CNBBrickBase.CNBBrickSize.XL:
                     dustModule.startSpeedMultiplier = 26;
                     circleModule.startSpeedMultiplier = 19;
-                    circleEmissionModule.cycleCount = 300;
+                    circleBurst.cycleCount = 300;
                     break;
             }
-            GetComponent<ParticleSystem>().emission.SetBurst(0, circleEmissionModule);
+            GetComponent<ParticleSystem>().emission.SetBurst(0, circleBurst);
 
             GetComponent<ParticleSystem>().Play();
 

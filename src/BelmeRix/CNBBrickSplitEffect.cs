@@ -94,29 +94,29 @@ namespace BelmeRix
 		/// background's start size. Children named bgLight, circle (1), circle (2) and Star must
 		/// exist.
 		/// </summary>
-		private void ChangeSize(float cir0Size, float cir1Size, float cir2Size, float startSize ,float bgSize)
+		private void ChangeSize(float cir0Size, float cir1Size, float cir2Size, float starSize ,float bgSize)
 		{
-			var bginfo = _allobjects["bgLight"].GetComponent<ParticleSystem>().main;
-			var ccc = GetComponent<ParticleSystem>().main;
-			var circle = _allobjects["circle (1)"].GetComponent<ParticleSystem>().main;
-			var circle1 = _allobjects["circle (2)"].GetComponent<ParticleSystem>().main;
-			var star = _allobjects["Star"].GetComponent<ParticleSystem>().main;
+			var bgLightMain = _allobjects["bgLight"].GetComponent<ParticleSystem>().main;
+			var circle0Main = GetComponent<ParticleSystem>().main;
+			var circle1Main = _allobjects["circle (1)"].GetComponent<ParticleSystem>().main;
+			var circle2Main = _allobjects["circle (2)"].GetComponent<ParticleSystem>().main;
+			var starMain = _allobjects["Star"].GetComponent<ParticleSystem>().main;
 
-			var ccc1 = GetComponent<ParticleSystem>().limitVelocityOverLifetime;
-			var circle2 = _allobjects["circle (1)"].GetComponent<ParticleSystem>().limitVelocityOverLifetime;
-			var circle12 = _allobjects["circle (2)"].GetComponent<ParticleSystem>().limitVelocityOverLifetime;
-			var star2 = _allobjects["Star"].GetComponent<ParticleSystem>().limitVelocityOverLifetime;
+			var circle0Limit = GetComponent<ParticleSystem>().limitVelocityOverLifetime;
+			var circle1Limit = _allobjects["circle (1)"].GetComponent<ParticleSystem>().limitVelocityOverLifetime;
+			var circle2Limit = _allobjects["circle (2)"].GetComponent<ParticleSystem>().limitVelocityOverLifetime;
+			var starLimit = _allobjects["Star"].GetComponent<ParticleSystem>().limitVelocityOverLifetime;
 
-			ccc.startSpeedMultiplier = cir0Size;
-			circle.startSpeedMultiplier = cir1Size;
-			circle1.startSpeedMultiplier = cir2Size;
-			star.startSpeedMultiplier = startSize;
-			bginfo.startSize = bgSize;
+			circle0Main.startSpeedMultiplier = cir0Size;
+			circle1Main.startSpeedMultiplier = cir1Size;
+			circle2Main.startSpeedMultiplier = cir2Size;
+			starMain.startSpeedMultiplier = starSize;
+			bgLightMain.startSize = bgSize;
 
-			ccc1.limitMultiplier = cir0Size;
-			circle2.limitMultiplier = cir1Size;
-			circle12.limitMultiplier = cir2Size;
-			star2.limitMultiplier = startSize;
+			circle0Limit.limitMultiplier = cir0Size;
+			circle1Limit.limitMultiplier = cir1Size;
+			circle2Limit.limitMultiplier = cir2Size;
+			starLimit.limitMultiplier = starSize;
 		}
 	}
 }

@@ -110,13 +110,13 @@ namespace BelmeRix
                 
         // When the total is below this denomination, one coin carrying the whole total is dropped
         // instead; for example, a total of 3 gives one coin worth 3.
-        var preCoinValue = collectionCount == 0 ? totalCoinValue : _coinValueList[i];
+        var perCoinValue = collectionCount == 0 ? totalCoinValue : _coinValueList[i];
         collectionCount = collectionCount == 0 ? 1 : collectionCount;
         // The bonus multiplies the coin count, not the coin value, and the cast truncates. For
         // example, a total of 12 gives 12/5 = 2 coins of 5, which a 2x bonus turns into 4 and a
         // 1.5x bonus into 3.
         var curCollectionCount = (int)(collectionCount * _additionFunctionValue);
-        LaunchSeveralItems(DropType.Coin, curCollectionCount, preCoinValue, position);
+        LaunchSeveralItems(DropType.Coin, curCollectionCount, perCoinValue, position);
         totalCoinValue = totalCoinValue % _coinValueList[i];
         if (totalCoinValue <= 0) break;
       }

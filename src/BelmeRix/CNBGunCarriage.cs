@@ -342,10 +342,10 @@ namespace BelmeRix
         #endregion
         
 
-        public void DragMove(float delataDistance, bool needSmooth)
+        public void DragMove(float deltaDistance, bool needSmooth)
         {
             // Called every frame by the move controller with the x distance moved in that frame.
-            _curGunCarriageModel.DragMove(delataDistance, needSmooth);
+            _curGunCarriageModel.DragMove(deltaDistance, needSmooth);
         }
 
         public bool isDead = false;
@@ -353,12 +353,12 @@ namespace BelmeRix
         {
             // Pooled particle effect, parented without keeping its world position. It sits at the
             // cannon's local origin at 1.5x scale and returns to the pool after 2 seconds.
-            GameObject item = TrashMan.spawn("upgradeEffect", new Vector3(0, 0, 0));
-            Transform item_go_Transform = item.transform;
-            item_go_Transform.SetParent(transform, false);
-            item_go_Transform.localScale = upgradeEffectSize;
-            item_go_Transform.GetComponent<ParticleSystem>().Play();
-            TrashMan.despawnAfterDelay(item_go_Transform.gameObject, 2);
+            GameObject upgradeEffect = TrashMan.spawn("upgradeEffect", new Vector3(0, 0, 0));
+            Transform upgradeEffectTransform = upgradeEffect.transform;
+            upgradeEffectTransform.SetParent(transform, false);
+            upgradeEffectTransform.localScale = upgradeEffectSize;
+            upgradeEffectTransform.GetComponent<ParticleSystem>().Play();
+            TrashMan.despawnAfterDelay(upgradeEffect, 2);
             upgradeTriggerTime = 0;
 
         }

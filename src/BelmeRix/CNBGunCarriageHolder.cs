@@ -64,9 +64,9 @@ namespace BelmeRix
             }
         }
 
-        public void DragMove(float delataDistance, bool needSmooth)
+        public void DragMove(float deltaDistance, bool needSmooth)
         {
-            _curGunCarriageModel.DragMove(delataDistance, needSmooth);
+            _curGunCarriageModel.DragMove(deltaDistance, needSmooth);
         }
         public void MoveGunCarriage(float positionX, float positionY, bool needWheelRotate, bool isLocalPosition = true, bool ignoreTimeScale = false)
         {

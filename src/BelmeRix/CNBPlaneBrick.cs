@@ -357,22 +357,20 @@ namespace BelmeRix
         {
             lock (new UnityEngine.Object())
             {
-                // This local name hides the component's gameObject property, hence base.gameObject
-                // below.
-                var gameObject = other.gameObject.GetComponent<CNBGameBaseObject>();
-                if (gameObject != null && gameObject.GameObjectType == CNBGameObjectType.Bullet)
+                var cnbGameBaseObject = other.gameObject.GetComponent<CNBGameBaseObject>();
+                if (cnbGameBaseObject != null && cnbGameBaseObject.GameObjectType == CNBGameObjectType.Bullet)
                 {
                     // destroyType is set before CheckSplit, so the cause is already recorded when
                     // the brick is despawned.
                     destroyType = CNBRoot.CNBBrickBase.CNBBrickDestroyType.Bullet;
                     // The subclass hook runs before the damage is applied.
                     doAfterCollisionEnter();
-                    ChangeNumber(gameObject);
+                    ChangeNumber(cnbGameBaseObject);
                     CheckSplit();
                     // Called after CheckSplit, even when that call has despawned the brick.
                     AddScore();
                 }
-                else if (gameObject != null && gameObject.GameObjectType == CNBGameObjectType.GunCarriage)
+                else if (cnbGameBaseObject != null && cnbGameBaseObject.GameObjectType == CNBGameObjectType.GunCarriage)
                 {
                     destroyType = CNBRoot.CNBBrickBase.CNBBrickDestroyType.HitGun;
                     // With canAttack off, hitting the cannon leaves the number alone, and
@@ -384,13 +382,13 @@ namespace BelmeRix
                     CheckSplit();
                 }
 
-                var border = gameObject as DALTALINBorder;
+                var border = cnbGameBaseObject as DALTALINBorder;
                 // Any other object or border side falls through; only the bottom border returns
                 // the brick to the pool as outside.
                 if (border && border.BorderType == DALTALINBorderType.Bottom)
                 {
                     destroyType = CNBRoot.CNBBrickBase.CNBBrickDestroyType.Outside;
-                    TrashMan.despawn(base.gameObject);
+                    TrashMan.despawn(gameObject);
                 }
             }
         }

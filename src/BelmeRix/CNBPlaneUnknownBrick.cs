@@ -17,7 +17,7 @@ namespace BelmeRix
 		/// <summary>
 		/// A single 0.3-second wait, created once and reused by every step of the colour loop.
 		/// </summary>
-		private UnityEngine.WaitForSeconds waitS;
+		private UnityEngine.WaitForSeconds colorChangeWait;
 		private UnityEngine.Coroutine coroutine;
 
 		private void Awake()
@@ -31,7 +31,7 @@ namespace BelmeRix
 				this.canShowBrickText = false;
 				((UnityEngine.RectTransform)this.transform).sizeDelta = UnityEngine.Vector2.one * 140;
 			};
-			this.waitS = new UnityEngine.WaitForSeconds(0.3f);
+			this.colorChangeWait = new UnityEngine.WaitForSeconds(0.3f);
 			this.doAfterCollisionEnter = () =>
 			{
 				if (this._rb.velocity.y != 5f)
@@ -71,7 +71,7 @@ namespace BelmeRix
 			// The loop ends once the object is inactive; OnDisable also stops it directly.
 			while (this.gameObject.activeSelf)
 			{
-				yield return this.waitS;
+				yield return this.colorChangeWait;
 				this._baseImg.color = ColorUtil.HexToColor(MonoSingleton<CNBBrickLauncher>.Instance.BrickColorList[UnityEngine.Random.Range(0, MonoSingleton<CNBBrickLauncher>.Instance.BrickColorList.Count)]);
 			}
 		}

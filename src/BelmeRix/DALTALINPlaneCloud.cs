@@ -50,14 +50,14 @@ namespace BelmeRix
                 yield return new UnityEngine.WaitForSeconds(Random.Range(_time * 2 / 3, _time));
                 // x is anywhere across the screen width, and y is 200 units above the top edge, so
                 // the cloud enters from off-screen.
-                var star = TrashMan.spawn(CNBGameViewConst.PlaneStar, new Vector2(Random.Range(-screenSize.x/2,screenSize.x/2),screenSize.y/2+200f));
-                star.transform.SetParent(transform,false);
-                var image=star.GetComponent<Image>();
+                var cloud = TrashMan.spawn(CNBGameViewConst.PlaneStar, new Vector2(Random.Range(-screenSize.x/2,screenSize.x/2),screenSize.y/2+200f));
+                cloud.transform.SetParent(transform,false);
+                var image=cloud.GetComponent<Image>();
                 // The integer Random.Range excludes its upper bound, so only indices 0 to 2 are
                 // drawn and cloudImgs needs at least three sprites.
                 image.sprite = cloudImgs[Random.Range(0, 3)];
                 image.SetNativeSize();
-                star.GetComponent<RectTransform>().DOLocalMoveY(-screenSize.y/2-200f, 9f).SetEase(Ease.Linear).OnComplete(()=> { TrashMan.despawn(star);});
+                cloud.GetComponent<RectTransform>().DOLocalMoveY(-screenSize.y/2-200f, 9f).SetEase(Ease.Linear).OnComplete(()=> { TrashMan.despawn(cloud);});
 
             }
         }

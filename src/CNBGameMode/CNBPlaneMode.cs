@@ -349,8 +349,7 @@ namespace CNBGameMode
             // odds.
             float positionX = rand.Next((int)((screenBorderSize.x - brickSize) / 2));
             positionX = rand.Next(0, 2) == 0 ? positionX : -positionX;
-            Vector2 v;
-            v = new Vector2();
+            var v = new Vector2();
 
             // The progress part comes from crashes so far against the total; it sets both the
             // brick's score and its speed ratio.
@@ -658,17 +657,17 @@ namespace CNBGameMode
         /// Halves both components while snow is active, so bricks launched during snow also move at
         /// half speed.
         /// </summary>
-        void OperateSpeed(ref Vector2 vector2)
+        void OperateSpeed(ref Vector2 velocity)
         {
             if (hasSnow)
             {
-                vector2.x = (vector2.x / 2);
-                vector2.y = (vector2.y / 2);
+                velocity.x = velocity.x / 2;
+                velocity.y = velocity.y / 2;
             }
         }
 
         // 普通砖块
-        void LaunchNormalBrick(Vector2 position, float initialNumber, int splitCount, int brickSize, Vector2 vector2, bool outLaunch)
+        void LaunchNormalBrick(Vector2 position, float initialNumber, int splitCount, int brickSize, Vector2 velocity, bool outLaunch)
         {
             // The spawned object is parented without keeping its world position, so the position
             // is read in the launcher's local space.
@@ -683,7 +682,7 @@ namespace CNBGameMode
                 InitialNumber = initialNumber,
                 SplitCount = splitCount,
                 BrickSizeNum = brickSize,
-            }, vector2, outLaunch);
+            }, velocity, outLaunch);
         }
         // 命令砖块从顶部发射
         IEnumerator LaunchFromTop()
@@ -694,8 +693,8 @@ namespace CNBGameMode
                 yield return hasSnow ? topCreateBallRateWithSnow : topCreateBallRate;
                 // The batch size is 1 to round(2 + level/20), capped at 5: level 0 gives 1 to 2,
                 // level 40 gives 1 to 4, and level 60 and above gives 1 to 5.
-                var num = Mathf.Min(rand.Next(1, Mathf.RoundToInt(2f + MonoSingleton<CNBGameData>.Instance.GameLevel / 20f) + 1), 5);
-                for (var i = 0; i < num; i++)
+                var batchSize = Mathf.Min(rand.Next(1, Mathf.RoundToInt(2f + MonoSingleton<CNBGameData>.Instance.GameLevel / 20f) + 1), 5);
+                for (var i = 0; i < batchSize; i++)
                 {
                     GrabBricks(BrickPosition.Top);
                     // Spreads a batch over successive frames, one brick per frame.

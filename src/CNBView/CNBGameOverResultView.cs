@@ -237,11 +237,11 @@ namespace CNBView
                     mask.gameObject.SetActive(true);
                     // The mask fades to 0.8 alpha over 0.34 s on unscaled time behind the popup.
                     mask.DOFade(0.8f, 0.34f).SetUpdate(true);
-                    var bounsWindow = WindowManager.ShowView("CNBGameResultBonusView");
+                    var bonusWindow = WindowManager.ShowView("CNBGameResultBonusView");
 
                     // The popup is told it came from the game-over screen before its AfterQuit
                     // callback is set.
-                    gameResultBonusView = bounsWindow.GetComponent<CNBGameResultBonusView>();
+                    gameResultBonusView = bonusWindow.GetComponent<CNBGameResultBonusView>();
                     //游戏结束弹窗发起弹窗
                     gameResultBonusView.SetBonusFrom(CNBGameResultBonusView.BonusFromType.GameOver);
                     //退出游戏结果弹窗

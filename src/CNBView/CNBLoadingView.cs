@@ -100,8 +100,8 @@ namespace CNBView
 				{
 					currentProgress = 1;
 				}
-				var x = currentProgress * 846.0f;
-				process.sizeDelta = new Vector2(x, 56f);
+				var width = currentProgress * 846.0f;
+				process.sizeDelta = new Vector2(width, 56f);
 				if (currentProgress == 1)
 				{
 					StartMainSence();

@@ -245,9 +245,9 @@ namespace CNBView
                 case CNBStoreItem.SkinType.Cannon:
                     // Cannon cards carry the price, the currency type and the three stat bonuses
                     // that feed the description text.
-                    var canonConditionDic = Singleton<CNBSkinManager>.Instance.CannonShowInStoreDic;
+                    var cannonConditionDic = Singleton<CNBSkinManager>.Instance.CannonShowInStoreDic;
                     SetBtnStatu(true);
-                    foreach (var item in canonConditionDic)
+                    foreach (var item in cannonConditionDic)
                     {
                         var storeItem = Instantiate(itemPre, content);
                         storeItem.GetComponent<CNBStoreItem>().CurItemSkinBean = new CNBStoreItem.StoreSkinBean()
@@ -451,24 +451,24 @@ namespace CNBView
 
             if (!curStoreItem.CurItemSkinBean.HasUnlock)
             {
-                int hasPrice = 0;
+                int balance = 0;
 
                 if (type == UnlockItemType.Diamond)
                 {
-                    hasPrice = Singleton<CNBDataMananger>.Instance.Diamond;
+                    balance = Singleton<CNBDataMananger>.Instance.Diamond;
                 }
                 else
                 {
-                    hasPrice = Singleton<CNBDataMananger>.Instance.Coin;
+                    balance = Singleton<CNBDataMananger>.Instance.Coin;
                 }
 
                 // A balance equal to the price is enough. For example, a price of 800 with 800
                 // coins buys, while a price of 801 sends the player to the shop.
-                if (curPrice > hasPrice)
+                if (curPrice > balance)
                 {
                     // Opens the currency shop behind the transition; a coin shortfall moves it
                     // straight to the coin page, and a diamond shortfall opens it without moving.
-                    var transNull = new Action(() =>
+                    var onCovered = new Action(() =>
                     {
                         var storeView = Singleton<CNBTopWindow>.Instance.ShowView("StoreView/CNBDiamondStoreView").GetComponent<CNBDiamondStoreView>();
                         storeView.ShowUserPackageAdd = false;
@@ -479,7 +479,7 @@ namespace CNBView
                         }
                     });
 
-                    MonoSingleton<CNBTransitionMask>.Instance.PlayOnce(transNull, null);
+                    MonoSingleton<CNBTransitionMask>.Instance.PlayOnce(onCovered, null);
                     return;
                 }
 
@@ -655,7 +655,7 @@ namespace CNBView
         /// </summary>
         private void ExitView()
         {
-            var transNull = new Action(() =>
+            var onCovered = new Action(() =>
             {
                 Hashtable h = new Hashtable();
                 h.Add("HideCoinsAdd", true);
@@ -665,7 +665,7 @@ namespace CNBView
                 Singleton<CNBNormalWindow>.Instance.CloseView("StoreView/CNBStoreView");
             });
 
-            var closedNull = new Action(() =>
+            var onFinished = new Action(() =>
             {
                 if (ShowVipRewardView)
                 {
@@ -674,7 +674,7 @@ namespace CNBView
             });
 
 
-            MonoSingleton<CNBTransitionMask>.Instance.PlayOnce(transNull, closedNull);
+            MonoSingleton<CNBTransitionMask>.Instance.PlayOnce(onCovered, onFinished);
         }
     }
 }
