@@ -72,7 +72,7 @@ namespace BelmeRix
             MonoSingleton<CNBTimeLimitAdditionFunctionManager>.Instance.OnAdditionFunctionFinish += OnAdditionFunctionFinish;
             MonoSingleton<CNBTimeLimitAdditionFunctionManager>.Instance.OnAdditionFunctionStart += OnAdditionFunctionStart;
             NotificationCenter.DefaultCenter.AddObserver(this, CNBGameNotificationConst.OnCannonSkinChange);
-            NotificationCenter.DefaultCenter.AddObserver(this, "OnCannonPropertyUpgrade");
+            NotificationCenter.DefaultCenter.AddObserver(this, CNBGameNotificationConst.OnCannonPropertyUpgrade);
 
             // Captured in Start, so wherever the cannon sits at this point becomes the resting
             // spot.
@@ -85,7 +85,7 @@ namespace BelmeRix
             MonoSingleton<CNBTimeLimitAdditionFunctionManager>.Instance.OnAdditionFunctionFinish -= OnAdditionFunctionFinish;
             MonoSingleton<CNBTimeLimitAdditionFunctionManager>.Instance.OnAdditionFunctionStart -= OnAdditionFunctionStart;
             NotificationCenter.DefaultCenter.RemoveObserver(this, CNBGameNotificationConst.OnCannonSkinChange);
-            NotificationCenter.DefaultCenter.RemoveObserver(this, "OnCannonPropertyUpgrade");
+            NotificationCenter.DefaultCenter.RemoveObserver(this, CNBGameNotificationConst.OnCannonPropertyUpgrade);
         }
         
         #endregion

@@ -142,7 +142,7 @@ namespace CNBRoot
         {
             var data = new Hashtable();
             data[key] = value;
-            NotificationCenter.DefaultCenter.PostNotification(this, "OnLoadingProgressChange", data);
+            NotificationCenter.DefaultCenter.PostNotification(this, CNBGameNotificationConst.OnLoadingProgressChange, data);
         }
     }
 

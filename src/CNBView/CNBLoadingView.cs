@@ -40,7 +40,7 @@ namespace CNBView
 		private void Awake()
 		{
 			// Registered by method name and removed in OnDestroy.
-			NotificationCenter.DefaultCenter.AddObserver(this,"OnLoadingProgressChange");
+			NotificationCenter.DefaultCenter.AddObserver(this,BelmeRix.CNBGameNotificationConst.OnLoadingProgressChange);
 			_allObjects = GameUIUtils.CollectAllGameObjects(gameObject);
 			process = _allObjects["Process"].GetComponent<RectTransform>();
 			processUp = _allObjects["ProcessUp"].transform;
@@ -57,7 +57,7 @@ namespace CNBView
 
 		private void OnDestroy()
 		{
-			NotificationCenter.DefaultCenter.RemoveObserver(this,"OnLoadingProgressChange");
+			NotificationCenter.DefaultCenter.RemoveObserver(this,BelmeRix.CNBGameNotificationConst.OnLoadingProgressChange);
 		}
 
 		public void OnLoadingProgressChange(NotificationCenter.Notification notification)
