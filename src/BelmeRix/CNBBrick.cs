@@ -293,15 +293,14 @@ namespace BelmeRix
             // Values of 1000 or more show in thousands with one decimal, so 1480 becomes 1.5k.
             // Smaller values are truncated to an int and clamped to at least 1, so a ball at 0.4
             // still reads 1.
-            string num = (_curNumber >= 1000) ? (_curNumber/1000f).ToString("F1") + "k" :  Mathf.Max((int)_curNumber,1) + "";
-            _numberText.text = num;
+            _numberText.text = (_curNumber >= 1000) ? (_curNumber/1000f).ToString("F1") + "k" :  Mathf.Max((int)_curNumber,1) + "";
         }
 
         private void ChangeNumber(CNBGameBaseObject cnbGameBaseObject)
         {
             // Damage is the upgrade power times (1 + cannon FirePower percent) times the base
             // bullet power; power 2, FirePower 50 and base 1 remove 2 * 1.5 * 1 = 3 per hit.
-            float bulletHurt = Singleton<CNBUpgradeManager>.Instance.CurPowerProperty() * (1 + (float)CNBSkinManager.Instance.CannonConditionDic[CNBDataMananger.Instance.CurrentCannonIDIndex].FirePower * 0.01f) * CNBGameDataSetting.BaseBulletFirePower;
+            float bulletHurt = Singleton<CNBUpgradeManager>.Instance.CurPowerProperty() * (1 + CNBSkinManager.Instance.CannonConditionDic[CNBDataMananger.Instance.CurrentCannonIDIndex].FirePower * 0.01f) * CNBGameDataSetting.BaseBulletFirePower;
 
             _curNumber -= bulletHurt;
 

@@ -82,10 +82,10 @@ namespace BelmeRix
 			byte b = byte.Parse(hex.Substring(4,2), System.Globalization.NumberStyles.HexNumber);
 			byte a = byte.Parse(hex.Substring(6,2), System.Globalization.NumberStyles.HexNumber);
 
-			float af = (float)a/255.0f;
-			float rf = (float)r/255.0f;
-			float gf = (float)g/255.0f;
-			float bf = (float)b/255.0f;
+			float af = a/255.0f;
+			float rf = r/255.0f;
+			float gf = g/255.0f;
+			float bf = b/255.0f;
 			return new Color(rf,gf,bf,af);
 		}
 		/// <summary>

@@ -256,7 +256,7 @@ namespace BelmeRix
             _rb.angularVelocity = _curAngularVelocity;
 
             var curPositionY = base.transform.localPosition.y;
-            IsFallingDown = curPositionY < _lastPositionY ? true : false;
+            IsFallingDown = curPositionY < _lastPositionY;
             _lastPositionY = curPositionY;
         }
 
@@ -274,8 +274,7 @@ namespace BelmeRix
             // Numbers of 1000 and up show in thousands with one decimal, so 2500 shows 2.5k.
             // Smaller values are truncated and shown as at least 1, so 37.8 shows 37 and 0.4 shows
             // 1.
-            var showText = _curNumber >= 1000 ? (_curNumber/1000).ToString("F1") + "k" : Mathf.Max((int) _curNumber, 1) + string.Empty;
-            _numberText.text = showText;
+            _numberText.text = _curNumber >= 1000 ? (_curNumber/1000).ToString("F1") + "k" : Mathf.Max((int) _curNumber, 1) + string.Empty;
         }
 
         void ChangeNumber(CNBGameBaseObject cnbGameBaseObject)
@@ -355,41 +354,38 @@ namespace BelmeRix
         protected DoAfterSplit doAfterSplit;
         void OnCollisionEnter2D(Collision2D other)
         {
-            lock (new UnityEngine.Object())
+            var cnbGameBaseObject = other.gameObject.GetComponent<CNBGameBaseObject>();
+            if (cnbGameBaseObject != null && cnbGameBaseObject.GameObjectType == CNBGameObjectType.Bullet)
             {
-                var cnbGameBaseObject = other.gameObject.GetComponent<CNBGameBaseObject>();
-                if (cnbGameBaseObject != null && cnbGameBaseObject.GameObjectType == CNBGameObjectType.Bullet)
+                // destroyType is set before CheckSplit, so the cause is already recorded when
+                // the brick is despawned.
+                destroyType = CNBRoot.CNBBrickBase.CNBBrickDestroyType.Bullet;
+                // The subclass hook runs before the damage is applied.
+                doAfterCollisionEnter();
+                ChangeNumber(cnbGameBaseObject);
+                CheckSplit();
+                // Called after CheckSplit, even when that call has despawned the brick.
+                AddScore();
+            }
+            else if (cnbGameBaseObject != null && cnbGameBaseObject.GameObjectType == CNBGameObjectType.GunCarriage)
+            {
+                destroyType = CNBRoot.CNBBrickBase.CNBBrickDestroyType.HitGun;
+                // With canAttack off, hitting the cannon leaves the number alone, and
+                // CheckSplit only breaks the brick if the number is already below 1.
+                if (canAttack)
                 {
-                    // destroyType is set before CheckSplit, so the cause is already recorded when
-                    // the brick is despawned.
-                    destroyType = CNBRoot.CNBBrickBase.CNBBrickDestroyType.Bullet;
-                    // The subclass hook runs before the damage is applied.
-                    doAfterCollisionEnter();
-                    ChangeNumber(cnbGameBaseObject);
-                    CheckSplit();
-                    // Called after CheckSplit, even when that call has despawned the brick.
-                    AddScore();
+                    _curNumber = 0;
                 }
-                else if (cnbGameBaseObject != null && cnbGameBaseObject.GameObjectType == CNBGameObjectType.GunCarriage)
-                {
-                    destroyType = CNBRoot.CNBBrickBase.CNBBrickDestroyType.HitGun;
-                    // With canAttack off, hitting the cannon leaves the number alone, and
-                    // CheckSplit only breaks the brick if the number is already below 1.
-                    if (canAttack)
-                    {
-                        _curNumber = 0;
-                    }
-                    CheckSplit();
-                }
+                CheckSplit();
+            }
 
-                var border = cnbGameBaseObject as DALTALINBorder;
-                // Any other object or border side falls through; only the bottom border returns
-                // the brick to the pool as outside.
-                if (border && border.BorderType == DALTALINBorderType.Bottom)
-                {
-                    destroyType = CNBRoot.CNBBrickBase.CNBBrickDestroyType.Outside;
-                    TrashMan.despawn(gameObject);
-                }
+            var border = cnbGameBaseObject as DALTALINBorder;
+            // Any other object or border side falls through; only the bottom border returns
+            // the brick to the pool as outside.
+            if (border && border.BorderType == DALTALINBorderType.Bottom)
+            {
+                destroyType = CNBRoot.CNBBrickBase.CNBBrickDestroyType.Outside;
+                TrashMan.despawn(gameObject);
             }
         }
 

@@ -73,21 +73,18 @@ namespace BelmeRix
 		/// <param name="other">Other.</param>
 		private void OnCollisionEnter2D(UnityEngine.Collision2D other)
 		{
-			lock (new UnityEngine.Object())
+			CNBGameBaseObject baseObj = other.gameObject.GetComponent<CNBGameBaseObject>();
+			if (baseObj != null && baseObj.GameObjectType == CNBGameObjectType.Bullet)
 			{
-				CNBGameBaseObject baseObj = other.gameObject.GetComponent<CNBGameBaseObject>();
-				if (baseObj != null && baseObj.GameObjectType == CNBGameObjectType.Bullet)
+				// Power = upgrade power × (1 + the current cannon's FirePower as a percentage)
+				// × base bullet power. For example, 2 × (1 + 20 × 0.01) × 5 = 12.
+				float power = CNBUpgradeManager.Instance.CurPowerProperty() * (1 + (CNBSkinManager.Instance.CannonConditionDic[CNBDataMananger.Instance.CurrentCannonIDIndex].FirePower * 0.01f)) * CNBGameDataSetting.BaseBulletFirePower;
+				this._curNumber -= power;
+				// A part at 10 that takes a hit of power 12 drops to -2 and is hidden.
+				// Collisions with anything other than a bullet change nothing.
+				if (this._curNumber < 1)
 				{
-					// Power = upgrade power × (1 + the current cannon's FirePower as a percentage)
-					// × base bullet power. For example, 2 × (1 + 20 × 0.01) × 5 = 12.
-					float power = CNBUpgradeManager.Instance.CurPowerProperty() * (1 + (CNBSkinManager.Instance.CannonConditionDic[CNBDataMananger.Instance.CurrentCannonIDIndex].FirePower * 0.01f)) * CNBGameDataSetting.BaseBulletFirePower;
-					this._curNumber -= power;
-					// A part at 10 that takes a hit of power 12 drops to -2 and is hidden.
-					// Collisions with anything other than a bullet change nothing.
-					if (this._curNumber < 1)
-					{
-						this.gameObject.SetActive(false);
-					}
+					this.gameObject.SetActive(false);
 				}
 			}
 		}

@@ -267,7 +267,7 @@ namespace CNBGameMode
             // golden brick, does not trigger the launch.
             if (goldenBrickIndex > 0 && goldenBrickIndex == _curBrickCount)
             {
-                Launch(1, BrickPosition.Top, BelmeRix.CNBPlaneBrick.CNBPlaneBrickType.Golden);
+                Launch(1, BrickPosition.Top, CNBPlaneBrick.CNBPlaneBrickType.Golden);
                 // Disarming the slot makes the golden brick launch only once per Init.
                 goldenBrickIndex = -1;
             }
@@ -295,48 +295,46 @@ namespace CNBGameMode
         {
             if (PrefabName.Equals(CNBGameViewConst.PlaneSateliteBrick))
             {
-                Launch(1, BrickPosition.Top, BelmeRix.CNBPlaneBrick.CNBPlaneBrickType.SateliteAround);
+                Launch(1, BrickPosition.Top, CNBPlaneBrick.CNBPlaneBrickType.SateliteAround);
             }
             else if (PrefabName.Equals(CNBGameViewConst.PlaneStoneBrick))
             {
-                Launch(1, BrickPosition.Top, BelmeRix.CNBPlaneBrick.CNBPlaneBrickType.Stone);
+                Launch(1, BrickPosition.Top, CNBPlaneBrick.CNBPlaneBrickType.Stone);
             }
             else if (PrefabName.Equals(CNBGameViewConst.PlaneSnowBrick))
             {
-                Launch(1, BrickPosition.Top, BelmeRix.CNBPlaneBrick.CNBPlaneBrickType.Snow);
+                Launch(1, BrickPosition.Top, CNBPlaneBrick.CNBPlaneBrickType.Snow);
             }
             else if (PrefabName.Equals(CNBGameViewConst.PlaneUnknownBrick))
             {
-                Launch(1, BrickPosition.Top, BelmeRix.CNBPlaneBrick.CNBPlaneBrickType.Unknown);
+                Launch(1, BrickPosition.Top, CNBPlaneBrick.CNBPlaneBrickType.Unknown);
             }
             else if (PrefabName.Equals(CNBGameViewConst.PlanePopoBrick))
             {
-                Launch(1, BrickPosition.Top, BelmeRix.CNBPlaneBrick.CNBPlaneBrickType.Split);
+                Launch(1, BrickPosition.Top, CNBPlaneBrick.CNBPlaneBrickType.Split);
             }
             else if (PrefabName.Equals(CNBGameViewConst.PlaneIceBrick))
             {
-                Launch(1, BrickPosition.Top, BelmeRix.CNBPlaneBrick.CNBPlaneBrickType.Ice);
+                Launch(1, BrickPosition.Top, CNBPlaneBrick.CNBPlaneBrickType.Ice);
             }
             else if (PrefabName.Equals(CNBGameViewConst.PlaneDefenseBrick))
             {
-                Launch(1, BrickPosition.Top, BelmeRix.CNBPlaneBrick.CNBPlaneBrickType.Defense);
+                Launch(1, BrickPosition.Top, CNBPlaneBrick.CNBPlaneBrickType.Defense);
             }
         }
 
         void GrabBricks(BrickPosition brickPosition)
         {
-            lock (new object()) {
-                Debug.Log("[CNBBrickLauncher] GrabBricks: _curBrickCount -> " + _curBrickCount);
-                // Uniform draw from the weighted bag; the value is a size index from 0 to 3 into
-                // BrickSizeList.
-                var brickSplitCount = _levelBricksList[rand.Next(_levelBricksList.Count)];
-                Debug.Log("[CNBBrickLauncher] GrabBricks: brick size -> " + brickSplitCount);
-                Launch(brickSplitCount, brickPosition);
-            }
+            Debug.Log("[CNBBrickLauncher] GrabBricks: _curBrickCount -> " + _curBrickCount);
+            // Uniform draw from the weighted bag; the value is a size index from 0 to 3 into
+            // BrickSizeList.
+            var brickSplitCount = _levelBricksList[rand.Next(_levelBricksList.Count)];
+            Debug.Log("[CNBBrickLauncher] GrabBricks: brick size -> " + brickSplitCount);
+            Launch(brickSplitCount, brickPosition);
         }
 
         // 顶部和侧边发射砖块
-        void Launch(int splitCount, BrickPosition brickPosition = BrickPosition.Top, BelmeRix.CNBPlaneBrick.CNBPlaneBrickType brickType = BelmeRix.CNBPlaneBrick.CNBPlaneBrickType.Normal)
+        void Launch(int splitCount, BrickPosition brickPosition = BrickPosition.Top, CNBPlaneBrick.CNBPlaneBrickType brickType = CNBPlaneBrick.CNBPlaneBrickType.Normal)
         {
             // The upper bound gets +1 because Random.Next excludes it, so size index 1 gives 140
             // to 170.
@@ -436,27 +434,27 @@ namespace CNBGameMode
                 }
                 else if (brickType == CNBPlaneBrick.CNBPlaneBrickType.Stone)
                 {
-                    id = 185 + 1;
+                    id = 186;
                 }
                 else if (brickType == CNBPlaneBrick.CNBPlaneBrickType.Snow)
                 {
-                    id = 187 + 1;
+                    id = 188;
                 }
                 else if (brickType == CNBPlaneBrick.CNBPlaneBrickType.Unknown)
                 {
-                    id = 189 + 1;
+                    id = 190;
                 }
                 else if (brickType == CNBPlaneBrick.CNBPlaneBrickType.Split)
                 {
-                    id = 190 + 1;
+                    id = 191;
                 }
                 else if (brickType == CNBPlaneBrick.CNBPlaneBrickType.Ice)
                 {
-                    id = 191 + 1;
+                    id = 192;
                 }
                 else if (brickType == CNBPlaneBrick.CNBPlaneBrickType.Defense)
                 {
-                    id = 192 + 1;
+                    id = 193;
                 }
                 if (id >= 1 && id <= 177)
                 {

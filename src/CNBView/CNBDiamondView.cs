@@ -92,10 +92,10 @@ namespace CNBView
             // button and returns, leaving the icon's scale as it is.
             if (show&& !WindowManager.GetView("HomeView/CNBHomeView"))
             {
-                this.addDiamond.gameObject.GetComponent<Button>().interactable = false;
+                this.addDiamond.interactable = false;
                 return;
             }
-            this.addDiamond.gameObject.GetComponent<Button>().interactable = show;
+            this.addDiamond.interactable = show;
             if (withAnim)
             {
 

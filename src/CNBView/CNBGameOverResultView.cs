@@ -194,7 +194,7 @@ namespace CNBView
             //是否产生了新纪录
             if (curScoreValue > MonoSingleton<CNBData.CNBGameData>.Instance.BestScore)
             {
-                MonoSingleton<CNBData.CNBGameData>.Instance.BestScore = Convert.ToInt32(curScoreValue);
+                MonoSingleton<CNBData.CNBGameData>.Instance.BestScore = curScoreValue;
                 bestScore.text = "New Record!";
             }
             else

@@ -344,7 +344,7 @@ namespace CNBView
 			curScore.text = curScoreValue.ToString();
 			if (curScoreValue > MonoSingleton<CNBGameData>.Instance.BestScore)
 			{
-				MonoSingleton<CNBGameData>.Instance.BestScore = Convert.ToInt32(curScoreValue);
+				MonoSingleton<CNBGameData>.Instance.BestScore = curScoreValue;
 				bestScore.text = "New Record!";
 			}
 			else
@@ -524,7 +524,7 @@ namespace CNBView
 		{
 			_showEnterGameHolder = true;
 			_enterGameHolder.StartAinm();
-			Sequence _ = DOTween.Sequence()
+			DOTween.Sequence()
 				.Append(_enterGameHolder.gameObject.transform.DOLocalMoveX(50, 0.15f))
 				.Append(_enterGameHolder.transform.DOLocalMoveX(0, 0.05f))
 				.SetEase(Ease.OutCirc)
@@ -544,7 +544,7 @@ namespace CNBView
 			// OnComplete with the same finger position.
 			if (_showEnterGameHolder)
 			{
-				Sequence _ = DOTween.Sequence().Append(_enterGameHolder.gameObject.transform.DOLocalMoveX(-50, 0.15f))
+				DOTween.Sequence().Append(_enterGameHolder.gameObject.transform.DOLocalMoveX(-50, 0.15f))
 					.Append(_enterGameHolder.transform.DOLocalMoveX(1080, 0.05f))
 					.SetEase(Ease.OutCirc)
 					.SetUpdate(true)

@@ -320,7 +320,7 @@ namespace CNBView
             else
             {
                 targetText.color = ColorUtil.HexToColor(textBlueColor);
-                targetBtn.GetComponent<Image>().color = ColorUtil.HexToColor(btnOffColor);
+                targetBtn.color = ColorUtil.HexToColor(btnOffColor);
             }
         }
 
