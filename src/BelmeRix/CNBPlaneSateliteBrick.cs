@@ -45,10 +45,6 @@ namespace BelmeRix
 				{
 					this.SubBrick.transform.DOLocalRotate(new UnityEngine.Vector3(0, 0, 360), 1, DG.Tweening.RotateMode.FastBeyond360).SetEase(DG.Tweening.Ease.Linear).SetLoops(-1);
 				}
-				else
-				{
-					DG.Tweening.DOTween.Kill(this.SubBrick.transform);
-				}
 			};
 		}
 
